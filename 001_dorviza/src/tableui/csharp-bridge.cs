@@ -460,6 +460,28 @@ m_selectedIndices.Add(index);
 GC.KeepAlive(this);
 }
 
+[return: MarshalAs(UnmanagedType.U1)]
+private bool AlreadySelected(int index)
+{
+return m_selectedIndices.Contains(index);
+}
+
+/// <summary>
+/// Adds the index to the selection, or takes it out when it is already there, and repaints.
+/// </summary>
+private void ToggleSelectedIndex(int index)
+{
+if (AlreadySelected(index))
+{
+m_selectedIndices.Remove(index);
+}
+else
+{
+m_selectedIndices.Add(index);
+}
+this.Invalidate();
+}
+
 /// <summary>
 /// Draws a shadow of alpha 64 below and to the right of a rectangle. Each edge starts inset by
 /// twice the offset, and the corner triangles fade outward so the shadow tapers at its ends.
