@@ -1,5 +1,8 @@
+using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -27,6 +30,46 @@ namespace Dorviza.Tests
 		{
 			for (int i = 0; i < 5; i++)
 				Application.DoEvents();
+		}
+
+		// Holds a key ("ctrl", "shift") down in the X server, with the pointer over the test form so
+		// that Windows Forms sees it too, while the action runs.
+		public static void Hold(string keys, Action action)
+		{
+			Xdotool("mousemove 300 200");
+			Xdotool("keydown " + keys);
+			try
+			{
+				Thread.Sleep(100);
+				Pump();
+				action();
+			}
+			finally
+			{
+				Xdotool("keyup " + keys);
+				Pump();
+			}
+		}
+
+		static void Xdotool(string args)
+		{
+			Process.Start("xdotool", args).WaitForExit();
+		}
+
+		// Lets the message loop and its timers run for the given time.
+		public static void Wait(int milliseconds)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (watch.ElapsedMilliseconds < milliseconds)
+			{
+				Application.DoEvents();
+				Thread.Sleep(10);
+			}
+		}
+
+		public static object Field(object target, string name)
+		{
+			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 		}
 
 		public static void Call(Control control, string method, params object[] args)

@@ -3,15 +3,15 @@ using System.Runtime.InteropServices;
 
 namespace dorviza.tableui {
     public interface TableColumnDef {
-        static uint kColType_Text;
-        static uint kColType_Image;
-        static uint kColType_HBITMAP;
-        static uint kColType_CheckBox;
-        static uint kColType_RadioBtn;
+        static uint kColType_Text = 0;
+        static uint kColType_Image = 1;
+        static uint kColType_HBITMAP = 2;
+        static uint kColType_CheckBox = 3;
+        static uint kColType_RadioBtn = 4;
 
-        static uint kTextAlign_Left;
-        static uint kTextAlign_Center;
-        static uint kTextAlign_Right;
+        static uint kTextAlign_Left = 0;
+        static uint kTextAlign_Center = 1;
+        static uint kTextAlign_Right = 2;
 
         string Name();
         string ToolTip();

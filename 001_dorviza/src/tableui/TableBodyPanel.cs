@@ -448,6 +448,94 @@ namespace dorviza.tableui
 			}
 		}
 
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			TableColumnList columnDefs = this.m_columnDefsP;
+			if (columnDefs != null && this.m_rowServerP != null)
+			{
+				// Only the rows that the clip rectangle touches are drawn, and never past NumRows.
+				int firstRow = e.ClipRectangle.Top / this.m_rowHeight;
+				int lastRow = Math.Min(this.m_numRows - 1, e.ClipRectangle.Bottom / this.m_rowHeight);
+				for (int row = firstRow; row <= lastRow; row++)
+				{
+					for (int col = 0; col < columnDefs.Count; col++)
+					{
+						this.DrawCell(e.Graphics, row, col);
+					}
+				}
+			}
+			base.OnPaint(e);
+		}
+
+		private unsafe void DrawCell(Graphics graphics, int row, int col)
+		{
+			Rectangle cellRect = this.GetCellRect(row, col);
+			RectangleF cellRectF = cellRect;
+			// The row server may draw any cell itself; true means it did.
+			if (this.m_rowServerP.CustomDrawCell(graphics, &cellRectF, row, col))
+			{
+				return;
+			}
+			TableColumnDef columnDef = this.m_columnDefsP.GetColumnDef(col);
+			uint colType = columnDef.GetType();
+			if (colType == TableColumnDef.kColType_Text)
+			{
+				StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
+				format.LineAlignment = StringAlignment.Center;
+				format.Trimming = StringTrimming.EllipsisCharacter;
+				int textAlign = columnDef.GetTextAlign();
+				if (textAlign == TableColumnDef.kTextAlign_Center)
+				{
+					format.Alignment = StringAlignment.Center;
+				}
+				else if (textAlign == TableColumnDef.kTextAlign_Right)
+				{
+					format.Alignment = StringAlignment.Far;
+				}
+				graphics.DrawString(this.m_rowServerP.GetCellText(row, col), this.Font, SystemBrushes.ControlText, cellRectF, format);
+				format.Dispose();
+			}
+			else if (colType == TableColumnDef.kColType_Image)
+			{
+				this.DrawCellImage(graphics, cellRect, this.m_rowServerP.GetCellImage(row, col));
+			}
+			else if (colType == TableColumnDef.kColType_HBITMAP)
+			{
+				// The row server writes a bitmap handle through the pointer.
+				IntPtr hBitmap = IntPtr.Zero;
+				if (this.m_rowServerP.GetCellBitmap(row, col, &hBitmap) && hBitmap != IntPtr.Zero)
+				{
+					using (Image image = Image.FromHbitmap(hBitmap))
+					{
+						this.DrawCellImage(graphics, cellRect, image);
+					}
+				}
+			}
+			else if (colType == TableColumnDef.kColType_CheckBox || colType == TableColumnDef.kColType_RadioBtn)
+			{
+				int side = Math.Min(13, Math.Min(cellRect.Width, cellRect.Height));
+				Rectangle box = new Rectangle(cellRect.X + (cellRect.Width - side) / 2, cellRect.Y + (cellRect.Height - side) / 2, side, side);
+				ButtonState state = this.m_rowServerP.IsCellChecked(row, col) ? ButtonState.Checked : ButtonState.Normal;
+				if (colType == TableColumnDef.kColType_CheckBox)
+				{
+					ControlPaint.DrawCheckBox(graphics, box, state);
+				}
+				else
+				{
+					ControlPaint.DrawRadioButton(graphics, box, state);
+				}
+			}
+		}
+
+		// Images are drawn centred in the cell at their own size.
+		private void DrawCellImage(Graphics graphics, Rectangle cellRect, Image image)
+		{
+			if (image != null)
+			{
+				graphics.DrawImage(image, cellRect.X + (cellRect.Width - image.Width) / 2, cellRect.Y + (cellRect.Height - image.Height) / 2, image.Width, image.Height);
+			}
+		}
+
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
 			this.m_dragRow = -1;
@@ -699,7 +787,7 @@ namespace dorviza.tableui
 			// Escape hides the editor without storing the text.
 			if (e.KeyChar == '\u001b')
 			{
-				this.cellEditBox.Visible = false;
+				this.CancelCellEdit();
 				e.Handled = true;
 			}
 			else if (e.KeyChar == '\r')

@@ -77,13 +77,21 @@ namespace dorviza.tableui
 	}
 
 	/// <summary>
-	/// The table a caller places: a TableBodyPanel in a scrolling area. The body reports its
-	/// selection, drop and click events here, and they are raised again with this panel as sender.
+	/// The table a caller places: a header strip with the column names over a TableBodyPanel in a
+	/// scrolling area. The body reports its selection, drop and click events here, and they are
+	/// raised again with this panel as sender.
 	/// </summary>
 	public class TablePanel : UserControl
 	{
+		// How near the pointer must be to a column's right edge to drag it, and the narrowest
+		// width a drag leaves.
+		private const int kSizeGrabWidth = 3;
+		private const int kMinColumnWidth = 8;
+
+		private Panel headerPanel;
 		private Panel scrollPanel;
 		private TableBodyPanel tableBody;
+		private int m_sizeCol = -1;
 
 		public event EventHandler SelectedRowsChanged;
 		public event EventHandler RowDragDrop;
@@ -98,7 +106,17 @@ namespace dorviza.tableui
 			this.tableBody.Location = new Point(0, 0);
 			this.tableBody.SetTablePanel(this);
 			this.scrollPanel.Controls.Add(this.tableBody);
+			this.scrollPanel.Scroll += new ScrollEventHandler(this.scrollPanel_Scroll);
+			this.headerPanel = new Panel();
+			this.headerPanel.Dock = DockStyle.Top;
+			this.headerPanel.Height = this.tableBody.RowHeight;
+			this.headerPanel.Paint += new PaintEventHandler(this.headerPanel_Paint);
+			this.headerPanel.MouseDown += new MouseEventHandler(this.headerPanel_MouseDown);
+			this.headerPanel.MouseMove += new MouseEventHandler(this.headerPanel_MouseMove);
+			this.headerPanel.MouseUp += new MouseEventHandler(this.headerPanel_MouseUp);
+			// The filling scroll area is added first so that the header docks above it.
 			this.Controls.Add(this.scrollPanel);
+			this.Controls.Add(this.headerPanel);
 			this.Name = "TablePanel";
 		}
 
@@ -108,6 +126,79 @@ namespace dorviza.tableui
 			{
 				return this.tableBody;
 			}
+		}
+
+		// The column whose right edge lies under x on the header and may be sized, or -1.
+		private int SizableColumnAt(int x)
+		{
+			TableColumnList columnDefs = this.tableBody.ColumnDefs;
+			if (columnDefs != null)
+			{
+				int right = this.scrollPanel.AutoScrollPosition.X;
+				for (int col = 0; col < columnDefs.Count; col++)
+				{
+					right += columnDefs.GetColumnDef(col).Width();
+					if (Math.Abs(x - right) <= kSizeGrabWidth && columnDefs.GetColumnDef(col).CanSize())
+					{
+						return col;
+					}
+				}
+			}
+			return -1;
+		}
+
+		private void headerPanel_Paint(object sender, PaintEventArgs e)
+		{
+			TableColumnList columnDefs = this.tableBody.ColumnDefs;
+			if (columnDefs == null)
+			{
+				return;
+			}
+			// The header follows the body's horizontal scroll position.
+			int x = this.scrollPanel.AutoScrollPosition.X;
+			for (int col = 0; col < columnDefs.Count; col++)
+			{
+				TableColumnDef columnDef = columnDefs.GetColumnDef(col);
+				Rectangle rect = new Rectangle(x, 0, columnDef.Width(), this.headerPanel.Height);
+				ControlPaint.DrawButton(e.Graphics, rect, ButtonState.Normal);
+				TextRenderer.DrawText(e.Graphics, columnDef.Name(), this.Font, rect, SystemColors.ControlText, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
+				x += columnDef.Width();
+			}
+		}
+
+		private void headerPanel_MouseDown(object sender, MouseEventArgs e)
+		{
+			if (e.Button == MouseButtons.Left)
+			{
+				this.m_sizeCol = this.SizableColumnAt(e.X);
+				this.headerPanel.Capture = this.m_sizeCol != -1;
+			}
+		}
+
+		private void headerPanel_MouseMove(object sender, MouseEventArgs e)
+		{
+			if (this.m_sizeCol == -1)
+			{
+				this.headerPanel.Cursor = this.SizableColumnAt(e.X) != -1 ? Cursors.VSplit : Cursors.Default;
+				return;
+			}
+			TableColumnList columnDefs = this.tableBody.ColumnDefs;
+			int left = columnDefs.GetColumnX(this.m_sizeCol) + this.scrollPanel.AutoScrollPosition.X;
+			columnDefs.GetColumnDef(this.m_sizeCol).SetWidth(Math.Max(kMinColumnWidth, e.X - left));
+			this.tableBody.CalcSize();
+			this.tableBody.Invalidate();
+			this.headerPanel.Invalidate();
+		}
+
+		private void headerPanel_MouseUp(object sender, MouseEventArgs e)
+		{
+			this.m_sizeCol = -1;
+			this.headerPanel.Capture = false;
+		}
+
+		private void scrollPanel_Scroll(object sender, ScrollEventArgs e)
+		{
+			this.headerPanel.Invalidate();
 		}
 
 		public void FireSelectedRowsChanged()
