@@ -31,6 +31,80 @@ private global::System.ComponentModel.Container components;
 [DllImport("user32.dll")]
 private static extern short GetAsyncKeyState(int vKey);
 
+public ImageChooserPanel()
+{
+// If construction throws, the flag stays false and the partly built control is disposed.
+bool flag = false;
+try
+{
+InitializeComponent();
+components = new global::System.ComponentModel.Container();
+m_ToolTip = new global::System.Windows.Forms.ToolTip(components);
+m_selectedIndices = new global::System.Collections.ArrayList();
+// -1 means no anchor yet for Shift-click spans.
+m_startSelectIndex = -1;
+ui_factor_ = new global::System.Drawing.SizeF(1f, 1f);
+m_numRows = 1;
+m_numCols = 1;
+// The setters make the pens.
+HilightColor = global::System.Drawing.SystemColors.Highlight;
+ThumbBorderColor = global::System.Drawing.SystemColors.ControlDark;
+this.SetStyle(global::System.Windows.Forms.ControlStyles.AllPaintingInWmPaint | global::System.Windows.Forms.ControlStyles.UserPaint | global::System.Windows.Forms.ControlStyles.DoubleBuffer, true);
+this.MouseMove += new global::System.Windows.Forms.MouseEventHandler(ImageChooserPanel_MouseMove);
+this.HandleDestroyed += new global::System.EventHandler(ImageChooserPanel_HandleDestroyed);
+flag = true;
+}
+finally
+{
+if (!flag)
+{
+base.Dispose(true);
+}
+}
+}
+
+/// <summary>
+/// Draws each image centred in its cell, row by row, with its border, its drop shadow when
+/// DropShadow is on and its caption under it; selected cells are outlined with the highlight pen.
+/// </summary>
+protected override void OnPaint(global::System.Windows.Forms.PaintEventArgs e)
+{
+global::System.Drawing.Graphics graphics = e.Graphics;
+if (m_imageList != default(global::System.Collections.ArrayList))
+{
+int index = 0;
+// Images past the grid's last cell are not drawn.
+while (index < m_imageList.Count && index < m_numRows * m_numCols)
+{
+global::System.Drawing.Point cell = ImageIndexToCell(index);
+global::System.Drawing.Image image = (global::System.Drawing.Image)m_imageList[index];
+int cellLeft = cell.X * m_cellSize.Width;
+int cellTop = cell.Y * m_cellSize.Height;
+bool hasCaption = m_captions != default(global::System.Collections.Specialized.StringCollection) && index < m_captions.Count;
+int captionHeight = hasCaption ? this.Font.Height : 0;
+int left = cellLeft + (m_cellSize.Width - image.Width) / 2;
+int top = cellTop + (m_cellSize.Height - captionHeight - image.Height) / 2;
+if (m_drawDropShadow)
+{
+DrawDropShadow(graphics, left, top, image.Width, image.Height, 4);
+}
+graphics.DrawImage(image, left, top, image.Width, image.Height);
+graphics.DrawRectangle(m_thumbBorderPen, left - 1, top - 1, image.Width + 1, image.Height + 1);
+if (hasCaption)
+{
+global::System.Drawing.Rectangle captionRect = new global::System.Drawing.Rectangle(cellLeft, top + image.Height + 1, m_cellSize.Width, captionHeight);
+global::System.Windows.Forms.TextRenderer.DrawText(graphics, m_captions[index], this.Font, captionRect, this.ForeColor, global::System.Windows.Forms.TextFormatFlags.HorizontalCenter | global::System.Windows.Forms.TextFormatFlags.EndEllipsis);
+}
+if (AlreadySelected(index))
+{
+graphics.DrawRectangle(m_hilightPen, cellLeft + 1, cellTop + 1, m_cellSize.Width - 2, m_cellSize.Height - 2);
+}
+index++;
+}
+}
+base.OnPaint(e);
+}
+
 /// <summary>
 /// Keeps the cell size in step with form scaling, then resizes the control to match the grid.
 /// </summary>
