@@ -237,6 +237,51 @@ namespace dorviza.colorui {
         Capture = true;
       }
     }
+    /// <summary>
+    /// A left press starts tracking. Capture keeps the moves coming while the pointer is anywhere on
+    /// the screen, and focus lets Escape reach OnKeyDown.
+    /// </summary>
+    protected override void OnMouseDown(MouseEventArgs e)
+    {
+      if (e.Button == MouseButtons.Left)
+      {
+        m_tracking = true;
+        Capture = true;
+        Focus();
+        Fire_StartTrack();
+      }
+    }
+    protected override void OnMouseMove(MouseEventArgs e)
+    {
+      if (m_tracking)
+      {
+        m_color = ScreenColor(PointToScreen(e.Location));
+        Fire_ColorTrack();
+      }
+    }
+    /// <summary>
+    /// Releasing ends tracking and selects the last colour tracked.
+    /// </summary>
+    protected override void OnMouseUp(MouseEventArgs e)
+    {
+      if (m_tracking)
+      {
+        m_tracking = false;
+        Capture = false;
+        Fire_ColorSelectEvent();
+      }
+    }
+    private static Color ScreenColor(Point screenPoint)
+    {
+      using (Bitmap pixel = new Bitmap(1, 1))
+      {
+        using (Graphics graphics = Graphics.FromImage(pixel))
+        {
+          graphics.CopyFromScreen(screenPoint, Point.Empty, new Size(1, 1));
+        }
+        return pixel.GetPixel(0, 0);
+      }
+    }
     protected override void OnKeyDown(KeyEventArgs e)
     {
       // Escape cancels a drag only while tracking. Other keys pass without action.
