@@ -401,6 +401,9 @@ namespace dorviza.tableui
 
 		private void Dispose_UserControl()
 		{
+			// The tooltip timer is not in components; left running it would tick into the
+			// disposed control.
+			this.m_ToolTipTimer.Dispose();
 			if (this.components != null)
 			{
 				this.components.Dispose();

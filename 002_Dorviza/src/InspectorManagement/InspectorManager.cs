@@ -504,7 +504,7 @@ namespace Dorviza.InspectorManagement {
 					int paneMinimumSizeWidth = (int)System.Math.Round((double)(kMinimumPaneSize * scaleFactor.Width));
 
 					if (pane.MinimumSize.Width < paneMinimumSizeWidth) {
-						pane.MinimumSize = new System.Drawing.Size((int)System.Math.Round((double)(paneMinimumSizeWidth * scaleFactor.Width)), pane.MinimumSize.Height);
+						pane.MinimumSize = new System.Drawing.Size(paneMinimumSizeWidth, pane.MinimumSize.Height);
 					}
 					// Keeps the current width from falling below the minimum that may have just
 					// been raised.
