@@ -129,6 +129,7 @@ namespace Infragistics.Win.UltraWinDock
 			pane.Control.Dock = DockStyle.Fill;
 			tabs.TabPages.Add(pane.Page);
 			strip.Controls.Add(pane.StripButton);
+			pane.StripButton.BringToFront();
 			PaneTextChanged(pane);
 			Select(pane);
 			LayoutArea();
