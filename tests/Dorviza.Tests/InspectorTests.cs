@@ -121,6 +121,7 @@ namespace Dorviza.Tests
 			Assert.False(dock.ControlPanes["Two"].IsVisible);
 			In(manager, "One", "A").Collapse();
 			In(manager, "One", "B").Height = 90;
+			dock.DockAreas[0].Size = new Size(300, 300);
 			manager.Save();
 
 			Form form2;
@@ -133,6 +134,12 @@ namespace Dorviza.Tests
 			Assert.Equal(3, manager2.GetTray("One").Inspectors.Count);
 			Assert.True(dock2.DockAreas[0].Contains(dock2.ControlPanes["Two"], false));
 			Assert.False(dock2.ControlPanes["Two"].Pinned);
+			Assert.Equal(new Size(300, 300), dock2.DockAreas[0].Size);
+
+			File.WriteAllText(Path.Combine(dir, "DockSettings.xml"), "<Other/>");
+			manager2.Load();
+			Assert.True(In(manager2, "One", "A").IsMinimized);
+			Assert.Equal(new Size(200, 200), dock2.DockAreas[0].Size);
 
 			File.WriteAllText(Path.Combine(dir, "InspectorSettings.xml"), "not a settings file");
 			manager2.Load();
