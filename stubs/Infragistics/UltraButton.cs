@@ -1,5 +1,5 @@
-// Stand-in for Infragistics.Win.Misc.UltraButton: a flat button showing image number
-// Appearance.Image of its ImageList, updated whenever the appearance changes.
+// Stand-in for Infragistics.Win.Misc.UltraButton: a flat button painting image number
+// Appearance.Image of its ImageList in its middle, repainted whenever the appearance changes.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -26,14 +26,14 @@ namespace Infragistics.Win.Misc
 					appearance.Changed -= new EventHandler(appearance_Changed);
 				appearance = value;
 				appearance.Changed += new EventHandler(appearance_Changed);
-				ShowAppearanceImage();
+				Invalidate();
 			}
 		}
 
 		public new ImageList ImageList
 		{
 			get { return imageList; }
-			set { imageList = value; ShowAppearanceImage(); }
+			set { imageList = value; Invalidate(); }
 		}
 
 		public Color BackColorInternal
@@ -64,15 +64,19 @@ namespace Infragistics.Win.Misc
 
 		private void appearance_Changed(object sender, EventArgs e)
 		{
-			ShowAppearanceImage();
+			Invalidate();
 		}
 
-		private void ShowAppearanceImage()
+		// The image is looked up when painting, since the designer code may fill the ImageList
+		// after handing it over.
+		protected override void OnPaint(PaintEventArgs e)
 		{
+			base.OnPaint(e);
+			Image image = appearance.Image as Image;
 			if (appearance.Image is int && imageList != null && (int)appearance.Image < imageList.Images.Count)
-				Image = imageList.Images[(int)appearance.Image];
-			else
-				Image = appearance.Image as Image;
+				image = imageList.Images[(int)appearance.Image];
+			if (image != null)
+				e.Graphics.DrawImage(image, (Width - image.Width) / 2, (Height - image.Height) / 2, image.Width, image.Height);
 		}
 	}
 }
