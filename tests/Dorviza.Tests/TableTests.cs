@@ -150,6 +150,22 @@ namespace Dorviza.Tests
 		}
 
 		[Fact]
+		public void AfterAnEditEndsTheHiddenEditorStoresNothing()
+		{
+			using (Ui.Show(table))
+			{
+				foreach (string end in new[] { "Return", "Escape" })
+				{
+					Ui.Pointer(body, 10, 50, 2);
+					Ui.Key("x " + end);
+					Ui.Pointer(body, 10, 70, 1);
+					Ui.Key("y Return");
+				}
+				Assert.Equal(new[] { "2,0=x" }, rows.Stored);
+			}
+		}
+
+		[Fact]
 		public void DragRaisesDropOnNearestBoundaryButNotOnOwnUpperBoundary()
 		{
 			List<int> drops = new List<int>();
@@ -175,7 +191,9 @@ namespace Dorviza.Tests
 		{
 			using (Ui.Show(table))
 			{
-				Ui.Mouse(body, "OnMouseMove", MouseButtons.None, 0, 10, 10);
+				// The real pointer, so that a tip shown under it would take it from the body.
+				Ui.Pointer(body, 12, 12);
+				Ui.Pointer(body, 10, 10);
 				Assert.Null(Ui.Field(body, "m_ToolTip"));
 				Ui.Wait(500);
 				Assert.NotNull(Ui.Field(body, "m_ToolTip"));

@@ -56,6 +56,21 @@ namespace Dorviza.Tests
 			Process.Start("xdotool", args).WaitForExit();
 		}
 
+		// Moves the real pointer to a point of the control and, with a click count, clicks there;
+		// then lets the X events arrive.
+		public static void Pointer(Control control, int x, int y, int clicks = 0)
+		{
+			Point point = control.PointToScreen(new Point(x, y));
+			Xdotool("mousemove " + point.X + " " + point.Y + (clicks > 0 ? " click --repeat " + clicks + " 1" : ""));
+			Wait(100);
+		}
+
+		public static void Key(string keys)
+		{
+			Xdotool("key " + keys);
+			Wait(100);
+		}
+
 		// Lets the message loop and its timers run for the given time.
 		public static void Wait(int milliseconds)
 		{

@@ -816,9 +816,13 @@ namespace dorviza.tableui
 		private void EndCellEdit()
 		{
 			// The text is written back through the row server first, and only then is the edit
-			// state reset.
+			// state reset. The hidden editor may keep the focus, so it stores only while an edit
+			// is open.
 			string textEdit = this.cellEditBox.Text;
-			this.m_rowServerP.SetCellText(this.m_editRow, this.m_editCol, textEdit);
+			if (this.m_editRow != -1 && this.m_editCol != -1)
+			{
+				this.m_rowServerP.SetCellText(this.m_editRow, this.m_editCol, textEdit);
+			}
 			this.CancelCellEdit();
 		}
 
@@ -891,7 +895,9 @@ namespace dorviza.tableui
 					ToolTip toolTip = new ToolTip();
 					this.m_ToolTip = toolTip;
 					toolTip.InitialDelay = 1;
-					this.m_ToolTip.Show(this.m_ToolTipText, this);
+					// Shown below the pointer: a tip under it would take the mouse from the body,
+					// whose MouseLeave closes the tip again.
+					this.m_ToolTip.Show(this.m_ToolTipText, this, this.m_ToolTipLastMouseX, this.m_ToolTipLastMouseY + SystemInformation.CursorSize.Height);
 				}
 			}
 		}
