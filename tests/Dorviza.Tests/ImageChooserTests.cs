@@ -132,6 +132,10 @@ namespace Dorviza.Tests
 				Assert.Equal(new[] { 10 }, Selected());
 				panel.SelectedIndex = 12;
 				Assert.Equal(new[] { 10 }, Selected());
+				panel.MultiSelect = true;
+				panel.Images.RemoveAt(11);
+				Ui.Hold("ctrl", () => Click(11));
+				Assert.Equal(new[] { 10 }, Selected());
 			}
 		}
 

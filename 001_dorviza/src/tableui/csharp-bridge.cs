@@ -545,6 +545,12 @@ return m_selectedIndices.Contains(index);
 /// </summary>
 private void ToggleSelectedIndex(int index)
 {
+// An index at or past the image count (an empty cell), or any index when there is no list, is
+// ignored, as the SelectedIndex setter does.
+if (m_imageList == default(global::System.Collections.ArrayList) || index >= m_imageList.Count)
+{
+return;
+}
 if (AlreadySelected(index))
 {
 m_selectedIndices.Remove(index);
