@@ -160,19 +160,10 @@ namespace DorvizaExample
 			TableColumnList columns = new TableColumnList();
 			columns.AddColumn(new ReadOnlyColumnDef("Name", "The part's name", 0, 90));
 			columns.AddColumn(new SimpleColumnDef("Note", "Double-click to edit", 0, 100));
-			columns.AddColumn(new ReadOnlyColumnDef("Done", "Click to tick", 3, 40));
+			columns.AddColumn(new ReadOnlyColumnDef("Done", "", 3, 40));
 			table.TableBody.ColumnDefs = columns;
 			table.TableBody.RowServer = rows;
 			table.TableBody.NumRows = rows.Names.Length;
-			table.CellClick += (s, e) =>
-			{
-				TableCellClickEvent click = (TableCellClickEvent)e;
-				if (click.Col == 2)
-				{
-					rows.Done[click.Row] = !rows.Done[click.Row];
-					table.TableBody.Invalidate();
-				}
-			};
 			return table;
 		}
 
