@@ -102,10 +102,14 @@ namespace Infragistics.Win.UltraWinDock
 			LayoutArea();
 		}
 
+		// Under Mono a page that moves into the selected place stays hidden, and a control covered
+		// by its own children is not repainted when its page is shown, so both are done here.
 		internal void Select(DockableControlPane pane)
 		{
 			tabs.SelectedTab = pane.Page;
 			caption.Text = pane.Text;
+			pane.Page.Show();
+			pane.Control.Invalidate();
 		}
 
 		internal void Flyout(DockableControlPane pane)
@@ -141,6 +145,8 @@ namespace Infragistics.Win.UltraWinDock
 			strip.Controls.Remove(pane.StripButton);
 			if (flyoutPane == pane)
 				flyoutPane = null;
+			// Mono raises no SelectedIndexChanged when the selected page is removed.
+			tabs_SelectedIndexChanged(tabs, EventArgs.Empty);
 			LayoutArea();
 		}
 
@@ -175,7 +181,7 @@ namespace Infragistics.Win.UltraWinDock
 		{
 			foreach (DockableControlPane pane in panes)
 				if (pane.Page == tabs.SelectedTab)
-					caption.Text = pane.Text;
+					Select(pane);
 		}
 
 		private void appearance_Changed(object sender, EventArgs e)

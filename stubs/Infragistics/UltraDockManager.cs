@@ -58,6 +58,8 @@ namespace Infragistics.Win.UltraWinDock
 					paneElement.SetAttribute("text", pane.Text);
 					paneElement.SetAttribute("textTab", pane.TextTab);
 					paneElement.SetAttribute("size", SizeText(pane.Size));
+					paneElement.SetAttribute("minimumSize", SizeText(pane.MinimumSize));
+					paneElement.SetAttribute("flyoutSize", SizeText(pane.FlyoutSize));
 					areaElement.AppendChild(paneElement);
 				}
 				root.AppendChild(areaElement);
@@ -87,6 +89,8 @@ namespace Infragistics.Win.UltraWinDock
 					pane.Text = paneElement.GetAttribute("text");
 					pane.TextTab = paneElement.GetAttribute("textTab");
 					pane.Size = ParseSize(paneElement.GetAttribute("size"));
+					pane.MinimumSize = ParseSize(paneElement.GetAttribute("minimumSize"));
+					pane.FlyoutSize = ParseSize(paneElement.GetAttribute("flyoutSize"));
 					area.Panes.Add(pane);
 				}
 				if (!bool.Parse(areaElement.GetAttribute("pinned")))

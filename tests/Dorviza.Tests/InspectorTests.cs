@@ -135,6 +135,8 @@ namespace Dorviza.Tests
 			Assert.True(dock2.DockAreas[0].Contains(dock2.ControlPanes["Two"], false));
 			Assert.False(dock2.ControlPanes["Two"].Pinned);
 			Assert.Equal(new Size(300, 300), dock2.DockAreas[0].Size);
+			foreach (string key in new[] { "One", "Two" })
+				Assert.Equal(new[] { new Size(264, 10), new Size(264, 10) }, new[] { dock2.ControlPanes[key].MinimumSize, dock2.ControlPanes[key].FlyoutSize });
 
 			File.WriteAllText(Path.Combine(dir, "DockSettings.xml"), "<Other/>");
 			manager2.Load();
@@ -150,6 +152,26 @@ namespace Dorviza.Tests
 			manager2.RestoreDefaultLayout();
 			Assert.Equal(2, manager2.TrayCount());
 			Assert.NotNull(dock2.ControlPanes["One"]);
+		}
+
+		[Fact]
+		public void ATrayShownByItsTabIsLaidOutAndRemovingItShowsTheNextOne()
+		{
+			manager.Load();
+			ucInspectorTray two = manager.GetTray("Two");
+			manager.ShowTray(two);
+			Ui.Pump();
+			DockAreaPane area = dock.DockAreas[0];
+			TabControl tabs = Part<TabControl>(area, "tabs");
+			Rectangle tab = tabs.GetTabRect(0);
+			Ui.Pointer(tabs, tab.X + 5, tab.Y + 5, 1);
+			// A is placed as E was when its tray flew out.
+			Assert.Equal(In(manager, "Two", "E").Left, In(manager, "One", "A").Left);
+			Assert.False(Part<Label>(manager.GetTray("One"), "addInspectorsLabel").Visible);
+
+			manager.RemoveTray(manager.GetTray("One"));
+			Assert.Equal("Two", Part<Label>(area, "caption").Text);
+			Assert.True(two.Parent.Visible);
 		}
 
 		[Fact]
