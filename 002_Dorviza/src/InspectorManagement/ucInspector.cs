@@ -571,10 +571,10 @@ namespace Dorviza.InspectorManagement
                 // movement during a click does not start one. The drag data is the Key string.
                 if (Math.Abs(pnt.X) > 2 || Math.Abs(pnt.Y) > 2)
                 {
-                    panHeader.DoDragDrop(Key, DragDropEffects.Move);
-                    // DoDragDrop returns only when the drag ends, and the press is cleared after
-                    // that.
+                    // The press is cleared before the drag starts: under Mono DoDragDrop handles
+                    // a pending mouse move before it returns, which must not start a second drag.
                     _mousedown = false;
+                    panHeader.DoDragDrop(Key, DragDropEffects.Move);
                 }
             }
         }
