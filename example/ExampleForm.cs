@@ -116,7 +116,6 @@ namespace DorvizaExample
 				case "PageRange":
 					dorviza.PageRangeUI range = new dorviza.PageRangeUI();
 					range.MaxEndPage = 20;
-					range.RangeIsAll = true;
 					return range;
 				case "PageList":
 					dorviza.tableui.PageRangeUI list = new dorviza.tableui.PageRangeUI();

@@ -34,8 +34,11 @@ namespace dorviza
 			}
 
 			set {
+				// Writing the bound into the box must not switch the choice to the range.
+				bool rangeIsAll = RangeIsAll;
 				min_start_page_ = value;
 				pageRangeStartEdit.Text = Convert.ToString(value);
+				RangeIsAll = rangeIsAll;
 			}
 		}
 
@@ -47,8 +50,10 @@ namespace dorviza
 			}
 
 			set {
+				bool rangeIsAll = RangeIsAll;
 				max_end_page_ = value;
 				pageRangeEndEdit.Text = Convert.ToString(value);
+				RangeIsAll = rangeIsAll;
 			}
 		}
 

@@ -13,9 +13,9 @@ namespace Dorviza.Tests
 			dorviza.PageRangeUI range = new dorviza.PageRangeUI();
 			Assert.True(range.RangeIsAll);
 			range.MaxEndPage = 10;
+			Assert.True(range.RangeIsAll);
 			using (Form form = Ui.Show(range))
 			{
-				range.RangeIsAll = true;
 				range.RangeStartEdit.Text = "0";
 				Assert.False(range.RangeIsAll);
 				form.ValidateChildren();
@@ -45,10 +45,10 @@ namespace Dorviza.Tests
 				Assert.False(range.RangeIsAll);
 				range.PageRangeText = "4-2";
 				form.ValidateChildren();
-				Assert.Equal("1-4", range.PageRangeText);
+				Assert.Equal("1-5", range.PageRangeText);
 				range.PageRangeText = "6";
 				form.ValidateChildren();
-				Assert.Equal("1-4", range.PageRangeText);
+				Assert.Equal("1-5", range.PageRangeText);
 			}
 		}
 
