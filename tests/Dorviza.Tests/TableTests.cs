@@ -109,13 +109,37 @@ namespace Dorviza.Tests
 		[Fact]
 		public void CellClickHandlerCanRefuseTheSelection()
 		{
+			List<int> clicked = new List<int>();
 			body.MultiSelect = true;
+			table.CellClick += (s, e) => clicked.Add(((TableCellClickEvent)e).Row);
 			table.CellClick += (s, e) => ((TableCellClickEvent)e).AllowSelectionToChange = ((TableCellClickEvent)e).Row != 2;
 			using (Ui.Show(table))
 			{
 				Click(1);
 				Click(2);
 				Assert.Equal(new[] { 1 }, body.SelectedRows);
+				body.SelectedRows = new[] { 1, 3 };
+				Click(3);
+				Assert.Equal(new[] { 3 }, body.SelectedRows);
+				Assert.Equal(new[] { 1, 2, 3 }, clicked);
+			}
+		}
+
+		[Fact]
+		public void ClicksPastTheLastColumnOrRowReachNoMissingCell()
+		{
+			using (Ui.Show(table))
+			{
+				body.Size = new Size(300, 200);
+				Click(0, 200, 2);
+				Click(6, 10, 2);
+				Assert.False(body.Controls[0].Visible);
+				body.MultiSelect = true;
+				body.SelectedRow = 2;
+				Ui.Hold("ctrl", () => Click(6));
+				Assert.Equal(new[] { 2 }, body.SelectedRows);
+				Ui.Hold("shift", () => Click(6));
+				Assert.Equal(new[] { 2, 3 }, body.SelectedRows);
 			}
 		}
 
@@ -198,6 +222,10 @@ namespace Dorviza.Tests
 				Ui.Wait(500);
 				Assert.NotNull(Ui.Field(body, "m_ToolTip"));
 				Assert.Equal("The name", Ui.Field(body, "m_ToolTipText"));
+				bool tipDisposed = false;
+				((ToolTip)Ui.Field(body, "m_ToolTip")).Disposed += (s, e) => tipDisposed = true;
+				table.Dispose();
+				Assert.True(tipDisposed);
 			}
 		}
 

@@ -33,6 +33,7 @@ namespace dorviza.tableui
 		private int m_dragRow = -1;
 		private int m_prevMouseRow = -1;
 		private bool m_dragStarted = false;
+		private bool m_cellClickFired = false;
 		private Point m_mouseDownPoint;
 		private Color m_rowColor =  SystemColors.ControlLightLight;
 		private Color m_rowColorAlternate = SystemColors.ControlLight;
@@ -401,9 +402,13 @@ namespace dorviza.tableui
 
 		private void Dispose_UserControl()
 		{
-			// The tooltip timer is not in components; left running it would tick into the
-			// disposed control.
+			// The tooltip timer and a shown tooltip are not in components; left running the timer
+			// would tick into the disposed control.
 			this.m_ToolTipTimer.Dispose();
+			if (this.m_ToolTip != null)
+			{
+				this.m_ToolTip.Dispose();
+			}
 			if (this.components != null)
 			{
 				this.components.Dispose();
@@ -543,6 +548,7 @@ namespace dorviza.tableui
 		{
 			this.m_dragRow = -1;
 			this.m_dragStarted = false;
+			this.m_cellClickFired = false;
 			this.m_mouseDownPoint = e.Location;
 			// Capture from an earlier press is dropped first and is taken again only when a drag
 			// may begin.
@@ -569,12 +575,12 @@ namespace dorviza.tableui
 					if (leftButton && ModifierKeys == Keys.Control)
 					{
 						// Ctrl toggles one row and clears nothing; neither this branch nor the
-						// Shift branch below starts a drag.
+						// Shift branch below starts a drag. Rows past the last one are never added.
 						if (this.m_selectedRows.Contains(row))
 						{
 							this.m_selectedRows.Remove(row);
 						}
-						else
+						else if (row < this.m_numRows)
 						{
 							this.m_selectedRows.Add(row);
 						}
@@ -585,7 +591,10 @@ namespace dorviza.tableui
 					{
 						if (this.m_selectedRows.Count == 0)
 						{
-							this.m_selectedRows.Add(row);
+							if (row < this.m_numRows)
+							{
+								this.m_selectedRows.Add(row);
+							}
 						}
 						else
 						{
@@ -599,7 +608,10 @@ namespace dorviza.tableui
 							// either direction.
 							for (int i = anchorRow; i != row + step; i += step)
 							{
-								this.m_selectedRows.Add(i);
+								if (i < this.m_numRows)
+								{
+									this.m_selectedRows.Add(i);
+								}
 							}
 						}
 						this.FireSelectedRowsChanged();
@@ -639,7 +651,7 @@ namespace dorviza.tableui
 					this.m_hPrevCur = SetCursor(LoadCursor(IntPtr.Zero, new IntPtr(IDC_SIZENS)));
 				}
 			}
-			else if (e.Clicks == 2 && e.Button != MouseButtons.Right)
+			else if (e.Clicks == 2 && e.Button != MouseButtons.Right && col != -1 && row < this.m_numRows)
 			{
 				TableColumnDef columnDef = this.m_columnDefsP.GetColumnDef(col);
 				// Only columns whose GetType() returns 0 and that allow editing open the editor on
@@ -688,7 +700,9 @@ namespace dorviza.tableui
 						this.FireRowDragDrop(dropRow);
 					}
 				}
-				else if (e.Button == MouseButtons.Left && clickRow == this.m_dragRow && this.m_selectedRows.Contains(clickRow) && this.m_columnDefsP != null && this.FireCellClick(clickRow, col, e.Button))
+				// A press that raised no CellClick, on a row already selected in multi-select mode,
+				// raises it on release, so that each click raises it once.
+				else if (!this.m_cellClickFired && e.Button == MouseButtons.Left && clickRow == this.m_dragRow && this.m_selectedRows.Contains(clickRow) && this.m_columnDefsP != null && this.FireCellClick(clickRow, col, e.Button))
 				{
 					this.SelectedRow = clickRow;
 				}
@@ -807,9 +821,11 @@ namespace dorviza.tableui
 
 		private void CancelCellEdit()
 		{
-			this.cellEditBox.Visible = false;
+			// The edit is closed before the editor is hidden: hiding the focused box raises its
+			// Leave, which must find no edit open to store.
 			this.m_editCol = -1;
 			this.m_editRow = -1;
+			this.cellEditBox.Visible = false;
 			this.Focus();
 		}
 
@@ -861,6 +877,7 @@ namespace dorviza.tableui
 		private bool FireCellClick(int row, int col, MouseButtons button)
 		{
 			bool allowSelection = true;
+			this.m_cellClickFired = true;
 			Control m_TablePanelP = this.m_tablePanelP;
 			if (m_TablePanelP != null)
 			{
