@@ -136,6 +136,8 @@ namespace Dorviza.Tests
 				panel.Images.RemoveAt(11);
 				Ui.Hold("ctrl", () => Click(11));
 				Assert.Equal(new[] { 10 }, Selected());
+				Ui.Hold("shift", () => Click(11));
+				Assert.Equal(new[] { 10 }, Selected());
 			}
 		}
 

@@ -390,6 +390,8 @@ if (container != default(global::System.ComponentModel.Container))
 {
 container.Dispose();
 }
+m_hilightPen.Dispose();
+m_thumbBorderPen.Dispose();
 GC.KeepAlive(this);
 }
 
@@ -527,7 +529,9 @@ this.Invalidate();
 
 private void AddUniqueIndex(int index)
 {
-if (!AlreadySelected(index))
+// An index at or past the image count, or any index when there is no list, is left out, so a span
+// ends at the last image.
+if (!AlreadySelected(index) && m_imageList != default(global::System.Collections.ArrayList) && index < m_imageList.Count)
 {
 m_selectedIndices.Add(index);
 }
@@ -583,6 +587,7 @@ global::System.Drawing.Rectangle bottomRect = new global::System.Drawing.Rectang
 // fade the corners.
 global::System.Drawing.Drawing2D.LinearGradientBrush bottomBrush = new global::System.Drawing.Drawing2D.LinearGradientBrush(bottomRect, shadowColor, global::System.Drawing.Color.Transparent, 90f);
 grP.FillPolygon(bottomBrush, bottomEdge);
+bottomBrush.Dispose();
 
 global::System.Drawing.Point[] rightEdge = new global::System.Drawing.Point[4];
 rightEdge[0] = new global::System.Drawing.Point(left + width, doubleOffset + top);
@@ -592,6 +597,7 @@ rightEdge[3] = new global::System.Drawing.Point(shadowRight, top + offset);
 global::System.Drawing.Rectangle rightRect = new global::System.Drawing.Rectangle(left + width, top + offset, offset, height);
 global::System.Drawing.Drawing2D.LinearGradientBrush rightBrush = new global::System.Drawing.Drawing2D.LinearGradientBrush(rightRect, shadowColor, global::System.Drawing.Color.Transparent, 0f);
 grP.FillPolygon(rightBrush, rightEdge);
+rightBrush.Dispose();
 
 global::System.Drawing.Point[] bottomCorner = new global::System.Drawing.Point[3];
 bottomCorner[0] = new global::System.Drawing.Point(left + offset, shadowBottom);
@@ -600,6 +606,7 @@ bottomCorner[2] = new global::System.Drawing.Point(left + offset, top + height);
 global::System.Drawing.Rectangle bottomCornerRect = new global::System.Drawing.Rectangle(left + offset, top + height, offset, offset);
 global::System.Drawing.Drawing2D.LinearGradientBrush bottomCornerBrush = new global::System.Drawing.Drawing2D.LinearGradientBrush(bottomCornerRect, shadowColor, global::System.Drawing.Color.Transparent, 180f);
 grP.FillPolygon(bottomCornerBrush, bottomCorner);
+bottomCornerBrush.Dispose();
 
 global::System.Drawing.Point[] topCorner = new global::System.Drawing.Point[3];
 topCorner[0] = new global::System.Drawing.Point(left + width, doubleOffset + top);
@@ -608,6 +615,7 @@ topCorner[2] = new global::System.Drawing.Point(left + width, top + offset);
 global::System.Drawing.Rectangle topCornerRect = new global::System.Drawing.Rectangle(left + width, top + offset, offset, offset);
 global::System.Drawing.Drawing2D.LinearGradientBrush topCornerBrush = new global::System.Drawing.Drawing2D.LinearGradientBrush(topCornerRect, shadowColor, global::System.Drawing.Color.Transparent, 270f);
 grP.FillPolygon(topCornerBrush, topCorner);
+topCornerBrush.Dispose();
 GC.KeepAlive(this);
 }
 
@@ -900,11 +908,11 @@ index++;
 if (!valid)
 {
 // Focus stays in the box, and the text is reset to a default range. With MaxEndPage 10 it becomes
-// "1-9".
+// "1-10".
 e.Cancel = true;
 if (MaxEndPage > 1)
 {
-PageRangeText = string.Format("1-{0}", MaxEndPage - 1);
+PageRangeText = string.Format("1-{0}", MaxEndPage);
 }
 else
 {
