@@ -49,7 +49,7 @@ namespace Dorviza.Tests
 			}
 
 			public string[] GetInspectorKeys() { return new[] { "A", "B", "C", "D", "E" }; }
-			public string GetTranslatedString(string s) { return s; }
+			public string GetTranslatedString(string s) { return s == "Shelf" ? "Regal" : s; }
 			public void Dispose() { }
 		}
 
@@ -177,6 +177,8 @@ namespace Dorviza.Tests
 		[Fact]
 		public void ShowInspectorPutsItOnTopOfATrayAndHighlightsItsHeader()
 		{
+			Color headerColor = Color.FromArgb(200, 210, 220);
+			manager.InspectorData.InspectorHeader.BaseColor = headerColor;
 			manager.Load();
 			ucInspector d = manager.GetInspector("D");
 			manager.ShowInspector("D");
@@ -191,7 +193,7 @@ namespace Dorviza.Tests
 			manager.ShowInspector("D", 0.2f);
 			Assert.Equal(manager.InspectorData.InspectorHighlight, header.PaintSettings.BaseColor);
 			Ui.Wait(500);
-			Assert.Equal(SystemColors.Control, header.PaintSettings.BaseColor);
+			Assert.Equal(headerColor, header.PaintSettings.BaseColor);
 		}
 
 		// Runs the steps on the dialog that opens, one a timer tick; a message box that a step opens
@@ -289,6 +291,9 @@ namespace Dorviza.Tests
 			Assert.Null(dock.ControlPanes["Mine"]);
 			Assert.Equal(4, manager.TrayCount());
 			Assert.False(form.Contains(mine));
+
+			ucInspectorTray shelf = manager.AddTray("Shelf", "Shelf", "Shelf");
+			Assert.Equal(new[] { "Regal", "Regal" }, new[] { shelf.Caption, shelf.TabCaption });
 		}
 
 		[Fact]

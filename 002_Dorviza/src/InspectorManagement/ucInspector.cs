@@ -338,7 +338,7 @@ namespace Dorviza.InspectorManagement
             panBody.PaintSettings = new Dorviza.BasicControls.PaintSettings(_manager.InspectorData.InspectorBody);
             panSizeGrip.BackColor = _manager.InspectorData.InspectorBody.BaseColor;
             // Kept so NormalizeHeader can restore the header colour after a highlight.
-            _origBaseColor = Color.FromKnownColor(panHeader.PaintSettings.BaseColor.ToKnownColor());
+            _origBaseColor = panHeader.PaintSettings.BaseColor;
         }
 
         public void RaiseResizeNotification()
@@ -393,11 +393,13 @@ namespace Dorviza.InspectorManagement
         }
 
         /// <summary>
-        /// Highlights the header for secondsInterval seconds, then asks the tray to show the tile.
+        /// Highlights the header for secondsInterval seconds when highlightHeader is set, then asks
+        /// the tray to show the tile.
         /// </summary>
         public bool ForceShow(bool highlightHeader, float secondsInterval)
         {
-            BlinkHeader(secondsInterval);
+            if (highlightHeader)
+                BlinkHeader(secondsInterval);
             return ForceShow();
         }
 

@@ -54,9 +54,9 @@ namespace Dorviza.InspectorManagement
 
 			// Spaces are stripped from the key, but Name keeps them.
 			_key = key.Replace(" ", "");
+			_manager = manager;
 			this.Caption = caption; //translated
 			this.TabCaption = tabCaption; //translated
-			_manager = manager;
 			this.Name = "uc" + key;
 			panInspectors.PaintSettings = new PaintSettings(_manager.InspectorData.Tray);
 		}
