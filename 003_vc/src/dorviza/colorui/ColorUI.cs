@@ -236,6 +236,7 @@ namespace dorviza.colorui {
       {
         Capture = true;
       }
+      base.OnMouseLeave(e);
     }
     /// <summary>
     /// A left press starts tracking. Capture keeps the moves coming while the pointer is anywhere on
@@ -250,6 +251,7 @@ namespace dorviza.colorui {
         Focus();
         Fire_StartTrack();
       }
+      base.OnMouseDown(e);
     }
     protected override void OnMouseMove(MouseEventArgs e)
     {
@@ -258,6 +260,7 @@ namespace dorviza.colorui {
         m_color = ScreenColor(PointToScreen(e.Location));
         Fire_ColorTrack();
       }
+      base.OnMouseMove(e);
     }
     /// <summary>
     /// Releasing ends tracking and selects the last colour tracked.
@@ -270,6 +273,7 @@ namespace dorviza.colorui {
         Capture = false;
         Fire_ColorSelectEvent();
       }
+      base.OnMouseUp(e);
     }
     private static Color ScreenColor(Point screenPoint)
     {
@@ -284,11 +288,12 @@ namespace dorviza.colorui {
     }
     protected override void OnKeyDown(KeyEventArgs e)
     {
-      // Escape cancels a drag only while tracking. Other keys pass without action.
+      // Escape cancels a drag only while tracking. Every key still reaches KeyDown handlers.
       if (m_tracking && e.KeyCode == Keys.Escape)
       {
         CancelTracking();
       }
+      base.OnKeyDown(e);
     }
     private void Fire_StartTrack()
     {
@@ -386,6 +391,7 @@ namespace dorviza.colorui {
     {
       set
       {
+        Bitmap previous = m_image;
         if (value == null) {
           m_image = null;
         }
@@ -393,6 +399,10 @@ namespace dorviza.colorui {
           // Copies the image into a new Bitmap so GetPixel works on any Image type and later
           // changes to the caller's image are not seen.
           m_image = new Bitmap(value);
+        }
+        // The copy held before is freed once the new one is made, as it is on disposal.
+        if (previous != null) {
+          previous.Dispose();
         }
         // Repaints so the stretched image, or the red cross when the image is null, shows at once.
         Invalidate();
@@ -407,6 +417,9 @@ namespace dorviza.colorui {
       obj = components;
       if (obj != null) {
         ((IDisposable)obj).Dispose();
+      }
+      if (m_image != null) {
+        m_image.Dispose();
       }
       GC.KeepAlive(this);
     }
@@ -457,6 +470,7 @@ namespace dorviza.colorui {
         Rectangle clientRectangle12 = ClientRectangle;
         num6 = clientRectangle12.Left;
         graphics.DrawLine(pen, num6, num, num2, num8);
+        pen.Dispose();
       }
       GC.KeepAlive(this);
     }
