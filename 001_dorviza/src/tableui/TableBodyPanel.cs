@@ -57,19 +57,16 @@ namespace dorviza.tableui
 				this.InitializeComponent();
 				// The row height defaults to the height of a TextBox in this font, so the in-place
 				// editor fits exactly inside one row.
-				TextBox textBox1 = new TextBox();
-				textBox1.Font = this.Font;
-				this.m_rowHeight = textBox1.Height;
+				TextBox textBox = new TextBox();
+				textBox.Font = this.Font;
+				this.m_rowHeight = textBox.Height;
 				this.SetStyle(ControlStyles.AllPaintingInWmPaint, true);
 				this.SetStyle(ControlStyles.UserPaint, true);
 				this.SetStyle(ControlStyles.DoubleBuffer, true);
 				this.m_ToolTip = null;
-				Timer timer1 = new Timer();
-				this.m_ToolTipTimer = timer1;
+				this.m_ToolTipTimer = new Timer();
 				this.m_ToolTipTimer.Interval = 100;
-				Timer timer2 = this.m_ToolTipTimer;
-				EventHandler handler1 = new EventHandler(this.ToolTipTimerTick);
-				timer2.Tick += handler1;
+				this.m_ToolTipTimer.Tick += new EventHandler(this.ToolTipTimerTick);
 				this.m_ToolTipTimer.Start();
 				this.m_ToolTipCountdown = -1;
 				this.m_ToolTipText = "";
@@ -147,8 +144,7 @@ namespace dorviza.tableui
 		{
 			get
 			{
-				int[] m_retval = this.m_selectedRows.ToArray();
-				return m_retval;
+				return this.m_selectedRows.ToArray();
 			}
 			set
 			{
@@ -191,8 +187,7 @@ namespace dorviza.tableui
 				{
 					return -1;
 				}
-				int m_retval = this.m_selectedRows[0];
-				return m_retval;
+				return this.m_selectedRows[0];
 			}
 			set
 			{
@@ -223,10 +218,7 @@ namespace dorviza.tableui
 				{
 					do
 					{
-						List<int> selectedRows = this.m_selectedRows;
-						List<int> ints1 = selectedRows;
-						int index = selectedRows.Count - 1;
-						ints1.RemoveAt(index);
+						this.m_selectedRows.RemoveAt(this.m_selectedRows.Count - 1);
 					} while (this.m_selectedRows.Count > 1);
 					this.FireSelectedRowsChanged();
 					this.Invalidate();
@@ -287,21 +279,21 @@ namespace dorviza.tableui
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				this.m_SelectedRowsChangedEvent = (EventHandler) Delegate.Combine((Delegate) this.m_SelectedRowsChangedEvent, (Delegate) value);
+				this.m_SelectedRowsChangedEvent = (EventHandler) Delegate.Combine(this.m_SelectedRowsChangedEvent, value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				this.m_SelectedRowsChangedEvent = (EventHandler) Delegate.Remove((Delegate) this.m_SelectedRowsChangedEvent, (Delegate) value);
+				this.m_SelectedRowsChangedEvent = (EventHandler) Delegate.Remove(this.m_SelectedRowsChangedEvent, value);
 			}
 		}
 
-		protected void raise_SelectedRowsChanged(object value0, EventArgs value1)
+		protected void raise_SelectedRowsChanged(object sender, EventArgs e)
 		{
-			EventHandler m_retval = this.m_SelectedRowsChangedEvent;
-			if (m_retval != null)
+			EventHandler handler = this.m_SelectedRowsChangedEvent;
+			if (handler != null)
 			{
-				m_retval(value0, value1);
+				handler(sender, e);
 			}
 		}
 
@@ -310,21 +302,21 @@ namespace dorviza.tableui
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				this.m_CellClickEvent = (EventHandler) Delegate.Combine((Delegate) this.m_CellClickEvent, (Delegate) value);
+				this.m_CellClickEvent = (EventHandler) Delegate.Combine(this.m_CellClickEvent, value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				this.m_CellClickEvent = (EventHandler) Delegate.Remove((Delegate) this.m_CellClickEvent, (Delegate) value);
+				this.m_CellClickEvent = (EventHandler) Delegate.Remove(this.m_CellClickEvent, value);
 			}
 		}
 
-		protected void raise_CellClick(object value0, EventArgs value1)
+		protected void raise_CellClick(object sender, EventArgs e)
 		{
-			EventHandler m_retval = this.m_CellClickEvent;
-			if (m_retval != null)
+			EventHandler handler = this.m_CellClickEvent;
+			if (handler != null)
 			{
-				m_retval(value0, value1);
+				handler(sender, e);
 			}
 		}
 
@@ -333,21 +325,21 @@ namespace dorviza.tableui
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				this.m_RowDragDropEvent = (EventHandler) Delegate.Combine((Delegate) this.m_RowDragDropEvent, (Delegate) value);
+				this.m_RowDragDropEvent = (EventHandler) Delegate.Combine(this.m_RowDragDropEvent, value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				this.m_RowDragDropEvent = (EventHandler) Delegate.Remove((Delegate) this.m_RowDragDropEvent, (Delegate) value);
+				this.m_RowDragDropEvent = (EventHandler) Delegate.Remove(this.m_RowDragDropEvent, value);
 			}
 		}
 
-		protected void raise_RowDragDrop(object value0, EventArgs value1)
+		protected void raise_RowDragDrop(object sender, EventArgs e)
 		{
-			EventHandler m_retval = this.m_RowDragDropEvent;
-			if (m_retval != null)
+			EventHandler handler = this.m_RowDragDropEvent;
+			if (handler != null)
 			{
-				m_retval(value0, value1);
+				handler(sender, e);
 			}
 		}
 
@@ -654,9 +646,8 @@ namespace dorviza.tableui
 			else if (e.Clicks == 2 && e.Button != MouseButtons.Right && col != -1 && row < this.m_numRows)
 			{
 				TableColumnDef columnDef = this.m_columnDefsP.GetColumnDef(col);
-				// Only columns whose GetType() returns 0 and that allow editing open the editor on
-				// a double-click.
-				if (columnDef.GetType() == 0 && columnDef.CanEdit())
+				// Only text columns that allow editing open the editor on a double-click.
+				if (columnDef.GetType() == TableColumnDef.kColType_Text && columnDef.CanEdit())
 				{
 					this.StartCellEdit(row, col);
 				}
@@ -682,7 +673,7 @@ namespace dorviza.tableui
 					// Round to the nearest row boundary: with a row height of 20, a release at
 					// y=29 gives 1.95, which truncates to 1, so the drop falls between rows 0 and
 					// 1; at y=31 it gives 2.05 and the drop falls between rows 1 and 2.
-					int dropRow = (int)((float)e.Y / (float)this.m_rowHeight + 0.5);
+					int dropRow = (int)((float)e.Y / this.m_rowHeight + 0.5);
 					// A drop back onto the dragged row's own upper boundary raises no event, but
 					// its lower boundary is m_dragRow + 1 and still fires.
 					if (this.m_dragRow != dropRow)
@@ -773,7 +764,7 @@ namespace dorviza.tableui
 					}
 					// Same nearest-boundary rounding as on release, so the marker shows where the
 					// drop will land; boundaries outside 0..m_numRows get no marker.
-					int insertRow = (int)((float)e.Y / (float)this.m_rowHeight + 0.5);
+					int insertRow = (int)((float)e.Y / this.m_rowHeight + 0.5);
 					if (insertRow >= 0 && insertRow <= this.m_numRows)
 					{
 						this.m_prevMouseRow = insertRow;
@@ -814,7 +805,7 @@ namespace dorviza.tableui
 			}
 		}
 
-		private void Leave(object sender, EventArgs e)
+		private void cellEditBox_Leave(object sender, EventArgs e)
 		{
 			this.EndCellEdit();
 		}
@@ -844,20 +835,18 @@ namespace dorviza.tableui
 
 		private void FireSelectedRowsChanged()
 		{
-			Control m_ControlP = this.m_tablePanelP;
-			if (m_ControlP != null)
+			if (this.m_tablePanelP != null)
 			{
-				((TablePanel)m_ControlP).FireSelectedRowsChanged();
+				((TablePanel)this.m_tablePanelP).FireSelectedRowsChanged();
 			}
 			this.raise_SelectedRowsChanged(this, EventArgs.Empty);
 		}
 
 		private void FireRowDragDrop(int dropRow)
 		{
-			Control m_ControlP = this.m_tablePanelP;
-			if (m_ControlP != null)
+			if (this.m_tablePanelP != null)
 			{
-				((TablePanel)m_ControlP).FireRowDragDrop(dropRow);
+				((TablePanel)this.m_tablePanelP).FireRowDragDrop(dropRow);
 			}
 			this.raise_RowDragDrop(this, new TableRowDropEvent(dropRow));
 		}
@@ -878,12 +867,11 @@ namespace dorviza.tableui
 		{
 			bool allowSelection = true;
 			this.m_cellClickFired = true;
-			Control m_TablePanelP = this.m_tablePanelP;
-			if (m_TablePanelP != null)
+			if (this.m_tablePanelP != null)
 			{
 				// A refusal from the table panel or from any CellClick handler blocks the
 				// selection change; both are always notified.
-				if (!((TablePanel)m_TablePanelP).FireCellClick(row, col, button))
+				if (!((TablePanel)this.m_tablePanelP).FireCellClick(row, col, button))
 				{
 					allowSelection = false;
 				}
@@ -904,14 +892,12 @@ namespace dorviza.tableui
 				// The timer ticks every 100 ms and OnMouseMove sets the countdown to 250, so the
 				// tooltip appears on the third tick, roughly 300 ms after the mouse stops; -1
 				// means no tooltip is pending.
-				int countdown = this.m_ToolTipCountdown - 100;
-				this.m_ToolTipCountdown = countdown;
-				if (countdown <= 0)
+				this.m_ToolTipCountdown -= 100;
+				if (this.m_ToolTipCountdown <= 0)
 				{
 					this.m_ToolTipCountdown = -1;
-					ToolTip toolTip = new ToolTip();
-					this.m_ToolTip = toolTip;
-					toolTip.InitialDelay = 1;
+					this.m_ToolTip = new ToolTip();
+					this.m_ToolTip.InitialDelay = 1;
 					// Shown below the pointer: a tip under it would take the mouse from the body,
 					// whose MouseLeave closes the tip again.
 					this.m_ToolTip.Show(this.m_ToolTipText, this, this.m_ToolTipLastMouseX, this.m_ToolTipLastMouseY + SystemInformation.CursorSize.Height);
@@ -927,7 +913,7 @@ namespace dorviza.tableui
 			resources.ApplyResources(this.cellEditBox, "cellEditBox");
 			this.cellEditBox.Name = "cellEditBox";
 			this.cellEditBox.KeyPress += new KeyPressEventHandler(this.cellEditBox_KeyPress);
-			this.cellEditBox.Leave += new EventHandler(this.Leave);
+			this.cellEditBox.Leave += new EventHandler(this.cellEditBox_Leave);
 			resources.ApplyResources(this, "$this");
 			this.AutoScaleMode = AutoScaleMode.Font;
 			this.Controls.Add(this.cellEditBox);
