@@ -33,8 +33,8 @@ private static extern short GetAsyncKeyState(int vKey);
 
 public ImageChooserPanel()
 {
-// If construction throws, the flag stays false and the partly built control is disposed.
-bool flag = false;
+// If construction throws, constructed stays false and the partly built control is disposed.
+bool constructed = false;
 try
 {
 InitializeComponent();
@@ -52,11 +52,11 @@ ThumbBorderColor = global::System.Drawing.SystemColors.ControlDark;
 this.SetStyle(global::System.Windows.Forms.ControlStyles.AllPaintingInWmPaint | global::System.Windows.Forms.ControlStyles.UserPaint | global::System.Windows.Forms.ControlStyles.DoubleBuffer, true);
 this.MouseMove += new global::System.Windows.Forms.MouseEventHandler(ImageChooserPanel_MouseMove);
 this.HandleDestroyed += new global::System.EventHandler(ImageChooserPanel_HandleDestroyed);
-flag = true;
+constructed = true;
 }
 finally
 {
-if (!flag)
+if (!constructed)
 {
 base.Dispose(true);
 }
@@ -111,22 +111,10 @@ base.OnPaint(e);
 protected override void ScaleControl(global::System.Drawing.SizeF factor, global::System.Windows.Forms.BoundsSpecified specified)
 {
 base.ScaleControl(factor, specified);
-global::System.Drawing.Size size;
-global::System.Drawing.SizeF scaledFactor;
-float heightFactor;
-double height;
-float widthFactor;
-double width;
 // The factor builds up over calls, so 1.25 followed by 1.2 leaves ui_factor_ at 1.5. The cell size
 // and control size are then rebuilt from it.
-height = ui_factor_.Height;
-heightFactor = (float)(factor.Height * height);
-width = ui_factor_.Width;
-widthFactor = (float)(factor.Width * width);
-scaledFactor = new global::System.Drawing.SizeF(widthFactor, heightFactor);
-ui_factor_ = scaledFactor;
-size = CalculateScaledCellSize();
-m_cellSize = size;
+ui_factor_ = new global::System.Drawing.SizeF(factor.Width * ui_factor_.Width, factor.Height * ui_factor_.Height);
+m_cellSize = CalculateScaledCellSize();
 CalcSize();
 }
 
@@ -153,8 +141,7 @@ return m_imageList;
 set
 {
 m_imageList = value;
-global::System.Drawing.Size size = CalculateScaledCellSize();
-m_cellSize = size;
+m_cellSize = CalculateScaledCellSize();
 CalcSize();
 this.Invalidate();
 }
@@ -199,10 +186,9 @@ public int SelectedIndex
 {
 set
 {
-global::System.Collections.ArrayList arrayList = m_imageList;
 // Values at or past the image count, or any value when there is no list, leave the selection
 // untouched. A set value also becomes the anchor for Shift-click spans.
-if (arrayList != default(global::System.Collections.ArrayList) && value < arrayList.Count)
+if (m_imageList != default(global::System.Collections.ArrayList) && value < m_imageList.Count)
 {
 m_selectedIndices.Clear();
 m_selectedIndices.Add(value);
@@ -225,15 +211,13 @@ public global::System.Drawing.Size CellSize
 get
 {
 // The cell size is recomputed on every read, so it reflects the current images and scale factor.
-global::System.Drawing.Size size = CalculateScaledCellSize();
-m_cellSize = size;
+m_cellSize = CalculateScaledCellSize();
 return m_cellSize;
 }
 set
 {
 m_unscaledCellSize = value;
-global::System.Drawing.Size size = CalculateScaledCellSize();
-m_cellSize = size;
+m_cellSize = CalculateScaledCellSize();
 CalcSize();
 this.Invalidate();
 }
@@ -263,10 +247,9 @@ set
 m_hilightColor = value;
 // The old pen is disposed before it is replaced, so only one GDI pen is held. The highlight pen is
 // 2 pixels wide.
-global::System.Drawing.Pen pen = m_hilightPen;
-if (pen != default(global::System.Drawing.Pen))
+if (m_hilightPen != default(global::System.Drawing.Pen))
 {
-pen.Dispose();
+m_hilightPen.Dispose();
 }
 m_hilightPen = new global::System.Drawing.Pen(m_hilightColor, 2f);
 }
@@ -281,10 +264,9 @@ return m_thumbBorderColor;
 set
 {
 m_thumbBorderColor = value;
-global::System.Drawing.Pen pen = m_thumbBorderPen;
-if (pen != default(global::System.Drawing.Pen))
+if (m_thumbBorderPen != default(global::System.Drawing.Pen))
 {
-pen.Dispose();
+m_thumbBorderPen.Dispose();
 }
 m_thumbBorderPen = new global::System.Drawing.Pen(m_thumbBorderColor, 1f);
 }
@@ -348,12 +330,12 @@ GC.KeepAlive(this);
 }
 
 [global::System.Runtime.CompilerServices.SpecialName]
-protected void raise_SelectionChanged(object value0, global::System.EventArgs value1)
+protected void raise_SelectionChanged(object sender, global::System.EventArgs e)
 {
 global::System.EventHandler eventHandler = selectionChangedHandler;
 if (eventHandler != default(global::System.EventHandler))
 {
-eventHandler(value0, value1);
+eventHandler(sender, e);
 }
 }
 
@@ -374,21 +356,20 @@ GC.KeepAlive(this);
 }
 
 [global::System.Runtime.CompilerServices.SpecialName]
-protected void raise_DoubleClick(object value0, global::System.EventArgs value1)
+protected void raise_DoubleClick(object sender, global::System.EventArgs e)
 {
 global::System.EventHandler eventHandler = doubleClickHandler;
 if (eventHandler != default(global::System.EventHandler))
 {
-eventHandler(value0, value1);
+eventHandler(sender, e);
 }
 }
 
 private void DisposeComponents()
 {
-global::System.ComponentModel.Container container = components;
-if (container != default(global::System.ComponentModel.Container))
+if (components != default(global::System.ComponentModel.Container))
 {
-container.Dispose();
+components.Dispose();
 }
 m_hilightPen.Dispose();
 m_thumbBorderPen.Dispose();
@@ -397,12 +378,11 @@ GC.KeepAlive(this);
 
 protected override void OnMouseDown(global::System.Windows.Forms.MouseEventArgs e)
 {
-int index;
-index = LocationToImageIndex(e.X, e.Y);
+int index = LocationToImageIndex(e.X, e.Y);
 // The masks test the key state bits, so a key counts as down if it is held now or was pressed
-// since the previous query; 17 is Ctrl and 16 is Shift.
-bool controlDown = (short)(GetAsyncKeyState(17) & -32767) != 0 ? true : false;
-bool shiftDown = (short)(GetAsyncKeyState(16) & -32767) != 0 ? true : false;
+// since the previous query.
+bool controlDown = (GetAsyncKeyState((int)global::System.Windows.Forms.Keys.ControlKey) & -32767) != 0;
+bool shiftDown = (GetAsyncKeyState((int)global::System.Windows.Forms.Keys.ShiftKey) & -32767) != 0;
 if (m_multiSelect)
 {
 // A right click on an image that is already selected leaves the selection unchanged and raises no
@@ -447,13 +427,8 @@ Fire_DoubleClick(e);
 
 private void CalcSize()
 {
-global::System.Drawing.Size size;
-int width;
 // The control is sized to exactly numRows by numCols cells.
-int height = m_cellSize.Height * m_numRows;
-width = m_cellSize.Width * m_numCols;
-size = new global::System.Drawing.Size(width, height);
-this.Size = size;
+this.Size = new global::System.Drawing.Size(m_cellSize.Width * m_numCols, m_cellSize.Height * m_numRows);
 GC.KeepAlive(this);
 }
 
@@ -483,37 +458,33 @@ raise_DoubleClick(this, e);
 
 private global::System.Drawing.Point ImageIndexToCell(int index)
 {
-int numCols = m_numCols;
-global::System.Drawing.Point value;
-global::System.Drawing.Point result;
 // The Point is (column, row), laid out row by row across m_numCols.
-value = new global::System.Drawing.Point(index % numCols, index / numCols);
-result = value;
+global::System.Drawing.Point result = new global::System.Drawing.Point(index % m_numCols, index / m_numCols);
 GC.KeepAlive(this);
 return result;
 }
 
-private void AddSelectedSpan(int index1, int index2)
+private void AddSelectedSpan(int first, int last)
 {
 int index;
 // The ends are swapped so the span always runs upward. For example, an anchor of 7 and a click on
 // 3 adds 3 through 7.
-int temp = index1;
-if (index2 < index1)
+int temp = first;
+if (last < first)
 {
-index1 = index2;
-index2 = temp;
+first = last;
+last = temp;
 }
 // An anchor of -1 means there is nothing to extend from, so the clicked image becomes the only
 // selection.
-if (index1 == -1)
+if (first == -1)
 {
-SelectedIndex = index2;
+SelectedIndex = last;
 }
 else
 {
-index = index1;
-if (index1 <= index2)
+index = first;
+if (first <= last)
 {
 do
 {
@@ -521,7 +492,7 @@ do
 AddUniqueIndex(index);
 index++;
 }
-while (index <= index2);
+while (index <= last);
 }
 this.Invalidate();
 }
@@ -626,8 +597,6 @@ int maxHeight;
 int index;
 int imageWidth;
 int imageHeight;
-global::System.Drawing.Size size;
-global::System.Drawing.Size size2;
 // With no image list or an empty one, the unscaled cell size is used.
 if (m_imageList != default(global::System.Collections.ArrayList) && m_imageList.Count > 0)
 {
@@ -640,26 +609,14 @@ do
 {
 imageHeight = ((global::System.Drawing.Image)m_imageList[index]).Height;
 imageWidth = ((global::System.Drawing.Image)m_imageList[index]).Width;
-int newHeight;
-if (imageHeight <= maxHeight)
+if (imageHeight > maxHeight)
 {
-newHeight = maxHeight;
+maxHeight = imageHeight;
 }
-else
+if (imageWidth > maxWidth)
 {
-newHeight = imageHeight;
+maxWidth = imageWidth;
 }
-maxHeight = newHeight;
-int newWidth;
-if (imageWidth <= maxWidth)
-{
-newWidth = maxWidth;
-}
-else
-{
-newWidth = imageWidth;
-}
-maxWidth = newWidth;
 index++;
 }
 while (index < m_imageList.Count);
@@ -671,17 +628,15 @@ if (maxHeight < m_unscaledCellSize.Height && maxWidth < m_unscaledCellSize.Width
 int extraWidth;
 int scaledHeight;
 int scaledWidth;
-float extraHeight = (float)(m_unscaledCellSize.Height - maxHeight);
+float extraHeight = m_unscaledCellSize.Height - maxHeight;
 extraWidth = m_unscaledCellSize.Width - maxWidth;
 // Only the spare space beyond the largest image grows with the scale factor. For example, with a
 // 100x80 cell, a largest image of 60x50 and a factor of 1.5, the result is 60+40*1.5=120 wide and
 // 50+30*1.5=95 high.
-scaledHeight = (int)global::System.Math.Round((double)ui_factor_.Height * (double)extraHeight + (float)maxHeight);
-scaledWidth = (int)global::System.Math.Round((double)ui_factor_.Width * (double)(float)extraWidth + (float)maxWidth);
-size2 = new global::System.Drawing.Size(scaledWidth, scaledHeight);
-size = size2;
+scaledHeight = (int)global::System.Math.Round((double)ui_factor_.Height * extraHeight + maxHeight);
+scaledWidth = (int)global::System.Math.Round((double)ui_factor_.Width * extraWidth + maxWidth);
 GC.KeepAlive(this);
-return size;
+return new global::System.Drawing.Size(scaledWidth, scaledHeight);
 }
 }
 GC.KeepAlive(this);
@@ -690,17 +645,11 @@ return m_unscaledCellSize;
 
 private void ImageChooserPanel_MouseMove(object sender, global::System.Windows.Forms.MouseEventArgs e)
 {
-int index;
-global::System.Collections.Specialized.StringCollection toolTips;
-string toolTip;
-index = LocationToImageIndex(e.X, e.Y);
-toolTips = m_ToolTips;
+int index = LocationToImageIndex(e.X, e.Y);
 // An index outside the tooltip list clears the tooltip with an empty string.
-if (toolTips != default(global::System.Collections.Specialized.StringCollection) && index < toolTips.Count && index >= 0)
+if (m_ToolTips != default(global::System.Collections.Specialized.StringCollection) && index < m_ToolTips.Count && index >= 0)
 {
-global::System.Windows.Forms.ToolTip toolTip2 = m_ToolTip;
-toolTip = m_ToolTips[index];
-toolTip2.SetToolTip(this, toolTip);
+m_ToolTip.SetToolTip(this, m_ToolTips[index]);
 }
 else
 {
@@ -757,19 +706,19 @@ private global::System.ComponentModel.Container components;
 
 public PageRangeUI()
 {
-// If construction throws, the flag stays false and the partly built control is disposed.
-bool flag = false;
+// If construction throws, constructed stays false and the partly built control is disposed.
+bool constructed = false;
 try
 {
 InitializeComponent();
 MaxEndPage = 1;
 // Setting the text fires TextChanged when it differs, and that handler checks the range button.
 PageRangeText = "1";
-flag = true;
+constructed = true;
 }
 finally
 {
-if (!flag)
+if (!constructed)
 {
 base.Dispose(true);
 }
@@ -804,7 +753,7 @@ set
 {
 allPagesRB.Checked = value;
 // Both buttons are set explicitly, so exactly one is checked afterward.
-pageRangeRB.Checked = value ? false : true;
+pageRangeRB.Checked = !value;
 GC.KeepAlive(this);
 }
 }
@@ -854,10 +803,9 @@ return pageRangeEdit;
 
 private void DisposeComponents()
 {
-global::System.ComponentModel.Container container = components;
-if (container != default(global::System.ComponentModel.Container))
+if (components != default(global::System.ComponentModel.Container))
 {
-container.Dispose();
+components.Dispose();
 }
 GC.KeepAlive(this);
 }
@@ -936,14 +884,7 @@ GC.KeepAlive(this);
 
 private void InitializeComponent()
 {
-global::System.ComponentModel.ComponentResourceManager componentResourceManager;
-global::System.Windows.Forms.TextBox textBox;
-global::System.EventHandler value;
-global::System.Windows.Forms.TextBox textBox2;
-global::System.ComponentModel.CancelEventHandler value2;
-global::System.Windows.Forms.TextBox textBox3;
-global::System.EventHandler value3;
-componentResourceManager = new global::System.ComponentModel.ComponentResourceManager(typeof(PageRangeUI));
+global::System.ComponentModel.ComponentResourceManager componentResourceManager = new global::System.ComponentModel.ComponentResourceManager(typeof(PageRangeUI));
 pageRangeCtrlPanel = new global::System.Windows.Forms.Panel();
 pageRangeEdit = new global::System.Windows.Forms.TextBox();
 pageRangeRB = new global::System.Windows.Forms.RadioButton();
@@ -957,15 +898,9 @@ componentResourceManager.ApplyResources(pageRangeCtrlPanel, "pageRangeCtrlPanel"
 pageRangeCtrlPanel.Name = "pageRangeCtrlPanel";
 componentResourceManager.ApplyResources(pageRangeEdit, "pageRangeEdit");
 pageRangeEdit.Name = "pageRangeEdit";
-textBox = pageRangeEdit;
-value = new global::System.EventHandler(pageRangeEdit_TextChanged);
-textBox.TextChanged += value;
-textBox2 = pageRangeEdit;
-value2 = new global::System.ComponentModel.CancelEventHandler(pageRangeEdit_Validating);
-textBox2.Validating += value2;
-textBox3 = pageRangeEdit;
-value3 = new global::System.EventHandler(pageRangeEdit_Validated);
-textBox3.Validated += value3;
+pageRangeEdit.TextChanged += new global::System.EventHandler(pageRangeEdit_TextChanged);
+pageRangeEdit.Validating += new global::System.ComponentModel.CancelEventHandler(pageRangeEdit_Validating);
+pageRangeEdit.Validated += new global::System.EventHandler(pageRangeEdit_Validated);
 componentResourceManager.ApplyResources(pageRangeRB, "pageRangeRB");
 pageRangeRB.Name = "pageRangeRB";
 allPagesRB.Checked = true;
@@ -1044,7 +979,7 @@ return (uint)m_colType;
 
 public virtual int GetTextAlign()
 {
-return 0;
+return (int)TableColumnDef.kTextAlign_Left;
 }
 
 [return: MarshalAs(UnmanagedType.U1)]
