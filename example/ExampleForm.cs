@@ -157,9 +157,9 @@ namespace DorvizaExample
 			TablePanel table = new TablePanel();
 			table.Dock = DockStyle.Fill;
 			TableColumnList columns = new TableColumnList();
-			columns.AddColumn(new ReadOnlyColumnDef("Name", "The part's name", 0, 90));
-			columns.AddColumn(new SimpleColumnDef("Note", "Double-click to edit", 0, 100));
-			columns.AddColumn(new ReadOnlyColumnDef("Done", "", 3, 40));
+			columns.AddColumn(new ReadOnlyColumnDef("Name", "The part's name", (int)TableColumnDef.kColType_Text, 90));
+			columns.AddColumn(new SimpleColumnDef("Note", "Double-click to edit", (int)TableColumnDef.kColType_Text, 100));
+			columns.AddColumn(new ReadOnlyColumnDef("Done", "", (int)TableColumnDef.kColType_CheckBox, 40));
 			table.TableBody.ColumnDefs = columns;
 			table.TableBody.RowServer = rows;
 			table.TableBody.NumRows = rows.Names.Length;

@@ -41,10 +41,10 @@ namespace Dorviza.Tests
 		{
 			body = table.TableBody;
 			table.Size = new Size(400, 300);
-			columns.AddColumn(new SimpleColumnDef("Name", "The name", 0, 60));
-			columns.AddColumn(new SimpleColumnDef("Image", "", 1, 30));
-			columns.AddColumn(new SimpleColumnDef("Bitmap", "", 2, 30));
-			columns.AddColumn(new SimpleColumnDef("Done", "", 3, 30));
+			columns.AddColumn(new SimpleColumnDef("Name", "The name", (int)TableColumnDef.kColType_Text, 60));
+			columns.AddColumn(new SimpleColumnDef("Image", "", (int)TableColumnDef.kColType_Image, 30));
+			columns.AddColumn(new SimpleColumnDef("Bitmap", "", (int)TableColumnDef.kColType_HBITMAP, 30));
+			columns.AddColumn(new SimpleColumnDef("Done", "", (int)TableColumnDef.kColType_CheckBox, 30));
 			body.RowHeight = 20;
 			body.ColumnDefs = columns;
 			body.RowServer = rows;
