@@ -14,10 +14,10 @@ namespace dorviza.colorui {
   /// </summary>
   internal class ColorDrag : DataObject {
     public ColorDrag(object dragSrc, Color color) {
-      { m_dragSrc = dragSrc;
-      m_color = color; }
+      m_dragSrc = dragSrc;
+      m_color = color;
     }
-    public object GetDrawSrc() {
+    public object GetDragSrc() {
       return m_dragSrc;
     }
     public Color GetColor() {
@@ -25,23 +25,19 @@ namespace dorviza.colorui {
     }
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool GetDataPresent(string format) {
-      bool b;
-      b = DataFormatName.Equals((object)format);
+      bool b = DataFormatName.Equals(format);
       GC.KeepAlive(this);
       return b;
     }
     /// <summary>
     /// Returns the object itself, so a target gets the color and source through GetColor and
-    /// GetDrawSrc. Any other format returns null.
+    /// GetDragSrc. Any other format returns null.
     /// </summary>
     public override object GetData(string format) {
-      ColorDrag obj;
-      if (DataFormatName.Equals((object)format)) {
-        obj = this;
-      } else {
-        obj = null;
+      if (DataFormatName.Equals(format)) {
+        return this;
       }
-      return obj;
+      return null;
     }
     /// <summary>
     /// Public and not readonly, so changing it changes the format that both GetDataPresent and
@@ -64,28 +60,23 @@ namespace dorviza.colorui {
     private Container components;
     public ColorDropper() {
       m_tracking = false;
-      Color black = Color.Black;
-      m_color = black;
-      {
-        m_screenBmp = IntPtr.Zero;
-      }
+      m_color = Color.Black;
+      m_screenBmp = IntPtr.Zero;
       // If InitializeComponent throws, the partly built control is disposed before the exception
       // leaves the constructor.
-      bool flag = false;
+      bool constructed = false;
       try {
         InitializeComponent();
-        flag = true;
+        constructed = true;
       } finally {
-        if (!flag) {
+        if (!constructed) {
           base.Dispose(true);
         }
       }
     }
     private void DisposeComponents() {
-      Container obj;
-      obj = components;
-      if (obj != null) {
-        ((IDisposable)obj).Dispose();
+      if (components != null) {
+        components.Dispose();
       }
       GC.KeepAlive(this);
     }
@@ -101,129 +92,96 @@ namespace dorviza.colorui {
     public event EventHandler StartTrack {
       [MethodImpl(MethodImplOptions.Synchronized)]
       add {
-        { startTrackHandler = (EventHandler)Delegate.Combine((Delegate)startTrackHandler, (Delegate)value); }
+        startTrackHandler = (EventHandler)Delegate.Combine(startTrackHandler, value);
         GC.KeepAlive(this);
       }
       [MethodImpl(MethodImplOptions.Synchronized)]
       remove {
-        { startTrackHandler = (EventHandler)Delegate.Remove((Delegate)startTrackHandler, (Delegate)value); }
+        startTrackHandler = (EventHandler)Delegate.Remove(startTrackHandler, value);
         GC.KeepAlive(this);
       }
     }
-    protected void raise_StartTrack(Object value0, EventArgs value1) {
-      EventHandler eventHandler;
+    protected void raise_StartTrack(Object sender, EventArgs e) {
       // The handler is copied into a local so that a removal between the null check and the call
       // cannot leave a null delegate to invoke.
-      eventHandler = startTrackHandler;
+      EventHandler eventHandler = startTrackHandler;
       if (eventHandler != null) {
-        eventHandler(value0, value1);
+        eventHandler(sender, e);
       }
 
     }
     public event EventHandler CancelTrack {
       [MethodImpl(MethodImplOptions.Synchronized)]
       add {
-        { cancelTrackHandler = (EventHandler)Delegate.Combine((Delegate)cancelTrackHandler, (Delegate)value); }
+        cancelTrackHandler = (EventHandler)Delegate.Combine(cancelTrackHandler, value);
         GC.KeepAlive(this);
       }
       [MethodImpl(MethodImplOptions.Synchronized)]
       remove {
-        { cancelTrackHandler = (EventHandler)Delegate.Remove((Delegate)cancelTrackHandler, (Delegate)value); }
+        cancelTrackHandler = (EventHandler)Delegate.Remove(cancelTrackHandler, value);
         GC.KeepAlive(this);
       }
     }
-    protected void raise_CancelTrack(Object value0, EventArgs value1) {
-      EventHandler eventHandler;
-      eventHandler = cancelTrackHandler;
+    protected void raise_CancelTrack(Object sender, EventArgs e) {
+      EventHandler eventHandler = cancelTrackHandler;
       if (eventHandler != null) {
-        eventHandler(value0, value1);
+        eventHandler(sender, e);
       }
 
     }
     public event EventHandler ColorTrack {
       [MethodImpl(MethodImplOptions.Synchronized)]
       add {
-        { colorTrackHandler = (EventHandler)Delegate.Combine((Delegate)colorTrackHandler, (Delegate)value); }
+        colorTrackHandler = (EventHandler)Delegate.Combine(colorTrackHandler, value);
         GC.KeepAlive(this);
       }
       [MethodImpl(MethodImplOptions.Synchronized)]
       remove {
-        { colorTrackHandler = (EventHandler)Delegate.Remove((Delegate)colorTrackHandler, (Delegate)value); }
+        colorTrackHandler = (EventHandler)Delegate.Remove(colorTrackHandler, value);
         GC.KeepAlive(this);
       }
     }
-    protected void raise_ColorTrack(Object value0, EventArgs value1) {
-      EventHandler eventHandler;
-      eventHandler = colorTrackHandler;
+    protected void raise_ColorTrack(Object sender, EventArgs e) {
+      EventHandler eventHandler = colorTrackHandler;
       if (eventHandler != null) {
-        eventHandler(value0, value1);
+        eventHandler(sender, e);
       }
 
     }
     public event EventHandler ColorSelect {
       [MethodImpl(MethodImplOptions.Synchronized)]
       add {
-        { colorSelectHandler = (EventHandler)Delegate.Combine((Delegate)colorSelectHandler, (Delegate)value); }
+        colorSelectHandler = (EventHandler)Delegate.Combine(colorSelectHandler, value);
         GC.KeepAlive(this);
       }
       [MethodImpl(MethodImplOptions.Synchronized)]
       remove {
-        { colorSelectHandler = (EventHandler)Delegate.Remove((Delegate)colorSelectHandler, (Delegate)value); }
+        colorSelectHandler = (EventHandler)Delegate.Remove(colorSelectHandler, value);
         GC.KeepAlive(this);
       }
     }
-    protected void raise_ColorSelect(Object value0, EventArgs value1) {
-      EventHandler eventHandler;
-      eventHandler = colorSelectHandler;
+    protected void raise_ColorSelect(Object sender, EventArgs e) {
+      EventHandler eventHandler = colorSelectHandler;
       if (eventHandler != null) {
-        eventHandler(value0, value1);
+        eventHandler(sender, e);
       }
 
     }
     private void ColorDropper_Paint(Object sender, PaintEventArgs e) {
-      Graphics graphics;
-      Image image;
-      Point upperLeft;
-      int num;
-      int num2;
-      int h;
-      int w;
-      Pen darkPen;
-      int x;
-      int y;
-      int num3;
-      int height;
-      Color backColor;
       Rectangle clientRectangle = ClientRectangle;
-      graphics = e.Graphics;
-      backColor = BackColor;
-      using (SolidBrush solidBrush = new SolidBrush(backColor))
+      Graphics graphics = e.Graphics;
+      using (SolidBrush solidBrush = new SolidBrush(BackColor))
       {
-        graphics.FillRectangle((Brush)solidBrush, clientRectangle);
+        graphics.FillRectangle(solidBrush, clientRectangle);
       }
-      Rectangle clientRectangle2 = ClientRectangle;
       // Width and height are reduced by one because DrawRectangle draws one pixel past its size,
       // and the border must stay inside the client area.
-      height = clientRectangle2.Height - 1;
-      Rectangle clientRectangle3 = ClientRectangle;
-      w = clientRectangle3.Width - 1;
-      Rectangle clientRectangle4 = ClientRectangle;
-      num = clientRectangle4.Top;
-      Rectangle clientRectangle5 = ClientRectangle;
-      num3 = clientRectangle5.Left;
-      darkPen = SystemPens.ControlDark;
-      graphics.DrawRectangle(darkPen, num3, num, w, height);
-      Rectangle clientRectangle6 = ClientRectangle;
+      graphics.DrawRectangle(SystemPens.ControlDark, clientRectangle.Left, clientRectangle.Top, clientRectangle.Width - 1, clientRectangle.Height - 1);
       // Centers the background image. A 20x20 image in a 50x40 client goes at (15, 10). There is
       // no null check, so the control needs a BackgroundImage before it paints.
-      num2 = BackgroundImage.Height / 2;
-      h = clientRectangle6.Height / 2 - num2;
-      Rectangle clientRectangle7 = ClientRectangle;
-      y = BackgroundImage.Width / 2;
-      x = clientRectangle7.Width / 2 - y;
-      upperLeft = new Point(x, h);
-      image = BackgroundImage;
-      graphics.DrawImage(image, upperLeft);
+      int y = clientRectangle.Height / 2 - BackgroundImage.Height / 2;
+      int x = clientRectangle.Width / 2 - BackgroundImage.Width / 2;
+      graphics.DrawImage(BackgroundImage, new Point(x, y));
       GC.KeepAlive(this);
     }
     /// <summary>
@@ -297,27 +255,19 @@ namespace dorviza.colorui {
     }
     private void Fire_StartTrack()
     {
-      EventArgs value;
-      value = new EventArgs();
-      raise_StartTrack((Object)this, value);
+      raise_StartTrack(this, new EventArgs());
     }
     private void Fire_ColorSelectEvent()
     {
-      EventArgs value;
-      value = new EventArgs();
-      raise_ColorSelect((Object)this, value);
+      raise_ColorSelect(this, new EventArgs());
     }
     private void Fire_ColorTrack()
     {
-      EventArgs value;
-      value = new EventArgs();
-      raise_ColorTrack((Object)this, value);
+      raise_ColorTrack(this, new EventArgs());
     }
     private void Fire_CancelTrack()
     {
-      EventArgs value;
-      value = new EventArgs();
-      raise_CancelTrack((Object)this, value);
+      raise_CancelTrack(this, new EventArgs());
     }
     /// <summary>
     /// CancelTrack is raised before the state is reset, so handlers still see the control in its
@@ -331,14 +281,13 @@ namespace dorviza.colorui {
     }
     private void InitializeComponent()
     {
-      ComponentResourceManager componentResourceManager;
-      componentResourceManager = new ComponentResourceManager(typeof(ColorDropper));
+      ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(ColorDropper));
       SuspendLayout();
-      componentResourceManager.ApplyResources((Object)this, "$this");
+      componentResourceManager.ApplyResources(this, "$this");
       AutoScaleMode = AutoScaleMode.Font;
-      { Cursor = Cursors.NoMove2D; }
-      { Name = "ColorDropper"; }
-      { Paint += new PaintEventHandler(ColorDropper_Paint); }
+      Cursor = Cursors.NoMove2D;
+      Name = "ColorDropper";
+      Paint += new PaintEventHandler(ColorDropper_Paint);
       ResumeLayout(false);
     }
     [HandleProcessCorruptedStateExceptions]
@@ -366,16 +315,15 @@ namespace dorviza.colorui {
     public Container components;
     public ColorImagePanel()
     {
-      Color black = Color.Black;
-      m_color = black;
+      m_color = Color.Black;
       m_image = null;
       m_tracking = false;
-      bool flag = false;
+      bool constructed = false;
       try {
         InitializeComponent();
-        flag = true;
+        constructed = true;
       } finally {
-        if (!flag) {
+        if (!constructed) {
           base.Dispose(true);
         }
       }
@@ -413,10 +361,8 @@ namespace dorviza.colorui {
       }
     }
     private void DisposeComponents() {
-      Container obj;
-      obj = components;
-      if (obj != null) {
-        ((IDisposable)obj).Dispose();
+      if (components != null) {
+        components.Dispose();
       }
       if (m_image != null) {
         m_image.Dispose();
@@ -425,85 +371,38 @@ namespace dorviza.colorui {
     }
     private void ColorImagePanel_Paint(Object sender, PaintEventArgs e)
     {
-      Graphics graphics;
-      Pen pen;
-      int num;
-      int num2;
-      int num3;
-      int num4;
-      int num6;
-      int num7;
-      int num8;
-      int num9;
-      int num10;
-      int num11;
-      graphics = e.Graphics;
+      Graphics graphics = e.Graphics;
+      Rectangle clientRectangle = ClientRectangle;
       if (m_image != null) {
-        Rectangle clientRectangle = ClientRectangle;
-        num4 = clientRectangle.Height;
-        Rectangle clientRectangle2 = ClientRectangle;
-        num11 = clientRectangle2.Width;
-        Rectangle clientRectangle3 = ClientRectangle;
-        num8 = clientRectangle3.Top;
-        Rectangle clientRectangle4 = ClientRectangle;
-        num7 = clientRectangle4.Left;
         // Stretches the image to the whole client rectangle, which is the mapping positionToColor
         // relies on.
-        graphics.DrawImage((Image)m_image, num7, num8, num11, num4);
+        graphics.DrawImage(m_image, clientRectangle.Left, clientRectangle.Top, clientRectangle.Width, clientRectangle.Height);
       } else {
-        { pen = new Pen(Color.Red, 1f); }
-        Rectangle clientRectangle5 = ClientRectangle;
-        num3 = clientRectangle5.Bottom;
-        Rectangle clientRectangle6 = ClientRectangle;
-        num2 = clientRectangle6.Right;
-        Rectangle clientRectangle7 = ClientRectangle;
-        num9 = clientRectangle7.Top;
-        Rectangle clientRectangle8 = ClientRectangle;
-        num10 = clientRectangle8.Left;
-        graphics.DrawLine(pen, num10, num9, num2, num3);
-        Rectangle clientRectangle9 = ClientRectangle;
-        num8 = clientRectangle9.Top;
-        Rectangle clientRectangle10 = ClientRectangle;
-        num2 = clientRectangle10.Right;
-        Rectangle clientRectangle11 = ClientRectangle;
-        num = clientRectangle11.Bottom;
-        Rectangle clientRectangle12 = ClientRectangle;
-        num6 = clientRectangle12.Left;
-        graphics.DrawLine(pen, num6, num, num2, num8);
+        Pen pen = new Pen(Color.Red, 1f);
+        graphics.DrawLine(pen, clientRectangle.Left, clientRectangle.Top, clientRectangle.Right, clientRectangle.Bottom);
+        graphics.DrawLine(pen, clientRectangle.Left, clientRectangle.Bottom, clientRectangle.Right, clientRectangle.Top);
         pen.Dispose();
       }
       GC.KeepAlive(this);
     }
     private void ColorImagePanel_MouseDown(Object sender, MouseEventArgs e)
     {
-      int num;
-      int num2;
-      Color color;
       // Capture keeps MouseMove and MouseUp coming to this panel while the button is held outside
       // its bounds.
       Capture = true;
       m_tracking = true;
       if (m_image != null)
       {
-        num2 = e.Y;
-        { num = e.X; }
         // Picking happens before any move, so a plain click with no drag still reports a color.
-        color = positionToColor(num, num2);
-        SetColor(color);
+        SetColor(positionToColor(e.X, e.Y));
       }
     }
     private void ColorImagePanel_MouseMove(Object sender, MouseEventArgs e)
     {
-      int num;
-      int num2;
-      Color color;
       // Moves without a pressed button are ignored; MouseUp clears the flag.
       if (m_tracking && m_image != null)
       {
-        num2 = e.Y;
-        { num = e.X; }
-        color = positionToColor(num, num2);
-        SetColor(color);
+        SetColor(positionToColor(e.X, e.Y));
       }
     }
     private void ColorImagePanel_MouseUp(Object sender, MouseEventArgs e)
@@ -514,20 +413,19 @@ namespace dorviza.colorui {
     public event EventHandler ColorChange {
       [MethodImpl(MethodImplOptions.Synchronized)]
       add {
-        { colorChangeHandler = (EventHandler)Delegate.Combine((Delegate)colorChangeHandler, (Delegate)value); }
+        colorChangeHandler = (EventHandler)Delegate.Combine(colorChangeHandler, value);
         GC.KeepAlive(this);
       }
       [MethodImpl(MethodImplOptions.Synchronized)]
       remove {
-        { colorChangeHandler = (EventHandler)Delegate.Remove((Delegate)colorChangeHandler, (Delegate)value); }
+        colorChangeHandler = (EventHandler)Delegate.Remove(colorChangeHandler, value);
         GC.KeepAlive(this);
       }
     }
-    protected void raise_ColorChange(Object value0, EventArgs value1) {
-      EventHandler eventHandler;
-      eventHandler = colorChangeHandler;
+    protected void raise_ColorChange(Object sender, EventArgs e) {
+      EventHandler eventHandler = colorChangeHandler;
       if (eventHandler != null) {
-        eventHandler(value0, value1);
+        eventHandler(sender, e);
       }
 
     }
@@ -543,31 +441,17 @@ namespace dorviza.colorui {
         // With no image the last picked color is returned, which starts as black.
         return m_color;
       }
-      Color image;
-      double num;
-      double num2;
-      Rectangle clientRectangle;
-      Rectangle clientRectangle2 = ClientRectangle;
-      double width = m_image.Width;
-      num2 = width * x;
-      double width2 = clientRectangle2.Width;
-      num = num2 / width2;
+      Rectangle clientRectangle = ClientRectangle;
       // The cast truncates toward zero, so small negative coordinates from a captured drag outside
       // the left edge become 0 rather than negative.
-      x = (int)num;
-      { clientRectangle = ClientRectangle; }
-      double height = m_image.Height;
-      num2 = height * y;
-      double height2 = clientRectangle.Height;
-      num = num2 / height2;
-      y = (int)num;
+      x = (int)((double)m_image.Width * x / clientRectangle.Width);
+      y = (int)((double)m_image.Height * y / clientRectangle.Height);
       // Negative results skip GetPixel and return the last color. Coordinates past the right or
       // bottom edge make GetPixel throw, and the catch also keeps the last color.
       if (x >= 0 && y >= 0)
       {
         try {
-          image = m_image.GetPixel(x, y);
-          m_color = image;
+          m_color = m_image.GetPixel(x, y);
         } catch (Exception) {
         }
         GC.KeepAlive(this);
@@ -587,22 +471,19 @@ namespace dorviza.colorui {
     }
     public void Fire_ColorChange()
     {
-      EventArgs value;
-      value = new EventArgs();
-      raise_ColorChange((Object)this, value);
+      raise_ColorChange(this, new EventArgs());
     }
     public void InitializeComponent()
     {
-      ComponentResourceManager componentResourceManager;
-      componentResourceManager = new ComponentResourceManager(typeof(ColorImagePanel));
+      ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(ColorImagePanel));
       SuspendLayout();
-      componentResourceManager.ApplyResources((Object)this, "$this");
+      componentResourceManager.ApplyResources(this, "$this");
       AutoScaleMode = AutoScaleMode.Font;
-      { Name = "ColorImagePanel"; }
-      { MouseUp += new MouseEventHandler(ColorImagePanel_MouseUp); }
-      { Paint += new PaintEventHandler(ColorImagePanel_Paint); }
-      { MouseMove += new MouseEventHandler(ColorImagePanel_MouseMove); }
-      { MouseDown += new MouseEventHandler(ColorImagePanel_MouseDown); }
+      Name = "ColorImagePanel";
+      MouseUp += new MouseEventHandler(ColorImagePanel_MouseUp);
+      Paint += new PaintEventHandler(ColorImagePanel_Paint);
+      MouseMove += new MouseEventHandler(ColorImagePanel_MouseMove);
+      MouseDown += new MouseEventHandler(ColorImagePanel_MouseDown);
       ResumeLayout(false);
     }
     [HandleProcessCorruptedStateExceptions]
