@@ -173,8 +173,8 @@ namespace Dorviza.InspectorManagement
 		private void addButton_Click(object sender, System.EventArgs e)
 		{
 			// The one entered name is passed for all three constructor arguments.
-			string tameName = inspectorNameTextBox.Text;
-			InspectorTray = new ucInspectorTray(tameName,  tameName, tameName, _inspectorManager);
+			string trayName = inspectorNameTextBox.Text;
+			InspectorTray = new ucInspectorTray(trayName,  trayName, trayName, _inspectorManager);
 			// Indexing by CheckedIndices assumes this key order still matches the one used to fill
 			// the list.
 			string[] inspectorKeys = _inspectorManager.InspectorFactory.GetInspectorKeys();

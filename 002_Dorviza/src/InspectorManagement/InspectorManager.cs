@@ -12,7 +12,7 @@ namespace Dorviza.InspectorManagement {
 
 		public event InspectorVisibilityNotice InspectorVisibilityChanged;
 
-		private Control _parentContol;
+		private Control _parentControl;
 		private ArrayList _trays = new ArrayList();
 		private InspectorData _inspectorData;
 		private string _inspectorSettingsPath = Application.StartupPath + "\\InspectorSettings.xml";
@@ -27,7 +27,7 @@ namespace Dorviza.InspectorManagement {
 		private static readonly System.Drawing.SizeF autoScaleDimension = new System.Drawing.SizeF(6, 13);
 
 		public InspectorManager(Control parentControl, UltraDockManager dockManager, InspectorData inspectorData) {
-			_parentContol = parentControl;
+			_parentControl = parentControl;
 			_dockManager = dockManager;
 			_inspectorData = inspectorData;
 			InspectorFactory = _inspectorData.InspectorFactory;
@@ -248,7 +248,7 @@ namespace Dorviza.InspectorManagement {
 					_dockManager.DockAreas[i].Panes.Remove(tray.Key);
 			}
 			// remove from Parent
-			_parentContol.Controls.Remove(tray);
+			_parentControl.Controls.Remove(tray);
 			_trays.Remove(tray);
 			// Unhooks the handler so a removed tray no longer raises this manager's visibility
 			// event.
@@ -285,7 +285,7 @@ namespace Dorviza.InspectorManagement {
 			}
 			else {
 				AddTrayForm addForm = new AddTrayForm(this);
-				if (DialogResult.OK == addForm.ShowDialog(_parentContol)) {
+				if (DialogResult.OK == addForm.ShowDialog(_parentControl)) {
 					// The dialog builds the tray itself, and on cancel nothing is added and null
 					// is returned.
 					return AddTray(addForm.InspectorTray);
@@ -309,7 +309,7 @@ namespace Dorviza.InspectorManagement {
 			RenameTrayForm renameForm = new RenameTrayForm(this, tray);
 			// The dialog updates the tray's captions, and they are copied here onto the dock pane
 			// so the pane text matches.
-			if(DialogResult.OK == renameForm.ShowDialog(_parentContol)) {
+			if(DialogResult.OK == renameForm.ShowDialog(_parentControl)) {
 				DockableControlPane pane = _dockManager.ControlPanes[tray.Key];
 				pane.TextTab = tray.TabCaption;
 				pane.Text = tray.Caption;
@@ -501,7 +501,7 @@ namespace Dorviza.InspectorManagement {
 		private void ApplyUIScaleFactorInternal(System.Drawing.SizeF scaleFactor) {
 			if(_dockManager != null) {
 				foreach (DockableControlPane pane in _dockManager.ControlPanes) {
-					int paneMinimumSizeWidth = (int)System.Math.Round((double)(kMinimumPaneSize * scaleFactor.Width));
+					int paneMinimumSizeWidth = (int)System.Math.Round(kMinimumPaneSize * scaleFactor.Width);
 
 					if (pane.MinimumSize.Width < paneMinimumSizeWidth) {
 						pane.MinimumSize = new System.Drawing.Size(paneMinimumSizeWidth, pane.MinimumSize.Height);
@@ -611,12 +611,12 @@ namespace Dorviza.InspectorManagement {
 		}
 
 		private void AddTrayToParent(ucInspectorTray tray) {
-			_parentContol.Controls.Add(tray);
+			_parentControl.Controls.Add(tray);
 		}
 
 		private void RemoveTraysFromParent() {
 			foreach(Control tray in _trays) {
-				_parentContol.Controls.Remove(tray);
+				_parentControl.Controls.Remove(tray);
 			}
 		}
 

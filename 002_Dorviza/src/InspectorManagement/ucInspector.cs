@@ -32,9 +32,9 @@ namespace Dorviza.InspectorManagement
     {
         public event InspectorResizedNotice ResizeNotification;
         Dorviza.Localization.LocalizedStrings loc_strings = 
-                                  new Dorviza.Localization.LocalizedStrings("Dorviza.InspectorManagement.ucinspectorstrings");
+                                  new Dorviza.Localization.LocalizedStrings("Dorviza.InspectorManagement.ucInspectorStrings");
         private bool _minimized;
-        private bool _isSizeable;
+        private bool _isSizable;
         /// <summary>
         /// _bodyHeight and _minHeight are in scaled pixels. The Unscaled properties divide them by
         /// _heightScale.
@@ -447,10 +447,10 @@ namespace Dorviza.InspectorManagement
 
         public bool IsSizable
         {
-            set { _isSizeable = value;
-                  panSizeGrip.Visible = _isSizeable;
+            set { _isSizable = value;
+                  panSizeGrip.Visible = _isSizable;
                 }
-            get { return _isSizeable; }
+            get { return _isSizable; }
         }
 
         public int MinHeight
@@ -461,20 +461,20 @@ namespace Dorviza.InspectorManagement
 
         public int UnscaledBodyHeight
         {
-            set { _bodyHeight = (int)Math.Round((double)(value * _heightScale)); }
-            get { return (int) Math.Round((double) (_bodyHeight / _heightScale)); }
+            set { _bodyHeight = (int)Math.Round(value * _heightScale); }
+            get { return (int)Math.Round(_bodyHeight / _heightScale); }
         }
 
         public int UnscaledMinHeight
         {
-            set { _minHeight = (int)Math.Round((double)(value * _heightScale)); }
-            get { return (int)Math.Round((double)(_minHeight / _heightScale)); }
+            set { _minHeight = (int)Math.Round(value * _heightScale); }
+            get { return (int)Math.Round(_minHeight / _heightScale); }
         }
 
         public int UnscaledHeight
         {
-            set { Height = (int)Math.Round((double)(value * _heightScale)); }
-            get { return (int)Math.Round((double)(this.Height / _heightScale)); }
+            set { Height = (int)Math.Round(value * _heightScale); }
+            get { return (int)Math.Round(this.Height / _heightScale); }
         }
         #endregion
 
@@ -583,7 +583,7 @@ namespace Dorviza.InspectorManagement
 
         private void panSizeGrip_MouseEnter(object sender, System.EventArgs e)
         {
-            if (_isSizeable)
+            if (_isSizable)
             {
                 panSizeGrip.BackColor = _manager.InspectorData.InspectorHighlight;
                 panSizeGrip.Cursor = Cursors.SizeNS;
@@ -592,7 +592,7 @@ namespace Dorviza.InspectorManagement
 
         private void panSizeGrip_MouseLeave(object sender, System.EventArgs e)
         {
-            if (_isSizeable)
+            if (_isSizable)
             {
                 panSizeGrip.BackColor = _manager.InspectorData.InspectorBody.BaseColor; 
                 panSizeGrip.Cursor = Cursors.Default;
@@ -601,7 +601,7 @@ namespace Dorviza.InspectorManagement
 
         private void panSizeGrip_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            if (_isSizeable)
+            if (_isSizable)
             {
                 _isSizing = true;
                 _sizeStartHeight = this.Height;
@@ -613,7 +613,7 @@ namespace Dorviza.InspectorManagement
 
         private void panSizeGrip_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            if (_isSizeable && _isSizing)
+            if (_isSizable && _isSizing)
             {
                 Point pnt = panSizeGrip.PointToScreen(new Point(e.X, e.Y));
                 int newHeight = _sizeStartHeight + (pnt.Y - _sizeStartPoint.Y);

@@ -556,9 +556,9 @@ namespace Dorviza.InspectorManagement
 			{
 				// Swaps the two draw slots, then recomputes the band for the new position.
 				int newInspectorMappedIndex = _inspectors.IndexOf(_dragInspector);
-				int origInspectorMapedIndex = (int)_drawOrder[newIndex];
+				int origInspectorMappedIndex = (int)_drawOrder[newIndex];
 				_drawOrder[newIndex] = newInspectorMappedIndex;
-				_drawOrder[_dragIndex] = origInspectorMapedIndex;
+				_drawOrder[_dragIndex] = origInspectorMappedIndex;
 				_dragIndex = newIndex;
 				CalcCurrentZone();
 				this.Invalidate();
@@ -687,10 +687,9 @@ namespace Dorviza.InspectorManagement
 		/// <summary>
 		/// Takes a draw position, not an _inspectors index.
 		/// </summary>
-		private ucInspector GetInspector(int _drawIndex)
+		private ucInspector GetInspector(int drawIndex)
 		{
-			ucInspector insp = (ucInspector)_inspectors[(int)_drawOrder[_drawIndex]];
-			return insp;
+			return (ucInspector)_inspectors[(int)_drawOrder[drawIndex]];
 		}
 
 
